@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+[RequireComponent(typeof(ParticleSystem))]
+public class SelfDestroyParticleSystem : MonoBehaviour
+{
+    void Start()
+    {
+        Destroy(gameObject, GetComponent<ParticleSystem>().main.duration + 1.0f);
+    }
+}

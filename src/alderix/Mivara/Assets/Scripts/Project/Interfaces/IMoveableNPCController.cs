@@ -1,0 +1,3 @@
+public interface IMoveableNPCController : IMoveableAIController, IMoveableController {
+    bool IsThreateningCharacter { get; }
+}
