@@ -79,7 +79,7 @@ public class MoveableMolusSeaWaveBehaviour : MoveablePoolObjectBehaviour {
 		Tween moveTween = MoveableController.GlobalTransform.DOLocalMove(dest, MoveDuration).SetEase(Ease.InOutExpo);
 
 		DirectionComparisonEnum directionComparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-		if (directionComparison != DirectionComparisonEnum.Equal) {
+		if (directionComparison != DirectionComparisonEnum.Same) {
 			float duration = Rotate90Duration;
 			if (directionComparison == DirectionComparisonEnum.Reverse) {
 				duration = Rotate180Duration;

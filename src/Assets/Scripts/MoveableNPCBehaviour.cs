@@ -52,7 +52,7 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour {
 	public override IEnumerator DoWaitMove(GameView gameView) {
 		if (MoveableController.WillCompleteMove) {
 			if (MoveableController.ForseenCoordinates != null) {
-				if (MoveableController.ForseenBounceBackFromFrontalCrash == DirectionEnum.None) {
+				if (MoveableController.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.None) {
 					yield return StartCoroutine(DoWaitAnimationMoveToForseen(gameView));
 					MoveableController.Item.Coordinates = MoveableController.ForseenCoordinates;
 					MoveableController.Item.Direction = MoveableController.ForseenDirection;
@@ -125,7 +125,7 @@ public class MoveableNPCBehaviour : AbstractMoveableAIBaseBehaviour {
 		Tween offsetTween = MoveableController.SpritesTransform.DOLocalMove(offset, MoveDuration).SetEase(Ease.InOutExpo);
 
 		DirectionComparisonEnum directionComparison = GameDataHelper.CompareDirection(MoveableController.ForseenDirection, MoveableController.Item.Direction);
-		if (directionComparison != DirectionComparisonEnum.Equal) {
+		if (directionComparison != DirectionComparisonEnum.Same) {
 			float duration = Rotate90Duration;
 			if (directionComparison == DirectionComparisonEnum.Reverse) {
 				duration = Rotate180Duration;

@@ -621,7 +621,7 @@ public class GameManager : MonoBehaviour
         var newlyCompletedGoalUIds = new List<int>();
 
         var swimOutOnlyGoal = Level.Goals.Where(e => e.IsSwimOutOnly()).Single();
-        if (swimOutOnlyGoal.GoalCompletion == GoalCompletionEnum.NotCompleted)
+        if (swimOutOnlyGoal.GoalCompletion != GoalCompletionEnum.Completed)
         {
             firstSwimOutOfThisLevel = true;
             newlyCompletedGoalUIds.Add(swimOutOnlyGoal.UniqueId);
@@ -962,7 +962,7 @@ public class GameManager : MonoBehaviour
 
     public void AttemptManualMolusActivation(int molusIndex)
     {
-        if (molusIndex > _activableMoluses.Length)
+        if (molusIndex >= _activableMoluses.Length)
         {
             throw new Exception("AttemptMolusActivation(" + molusIndex + ") : list contains " + _activableMoluses.Length + " moluses");
         }

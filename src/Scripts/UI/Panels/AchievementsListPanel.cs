@@ -10,5 +10,10 @@ public class AchievementsListPanel : OverBasePanel
         base.Show();
 
         AchievementsPanel.DestroyChildren();
+        foreach (AchievementEnum achievement in System.Enum.GetValues(typeof(AchievementEnum)))
+        {
+            GameObject row = Instantiate(SingleAchievementResultPrefab, AchievementsPanel.transform, false);
+            row.GetComponent<SingleAchievementDisplayInList>().Setup(achievementsManager.GetTitle(achievement), achievementsManager.IsCompleted(achievement));
+        }
     }
 }

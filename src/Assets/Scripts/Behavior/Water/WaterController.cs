@@ -38,7 +38,7 @@ public class WaterController : GenericTiledItemController<TiledItem>
         MeshRenderer meshRenderer = _itemGameObject.SafeGetComponent<MeshRenderer>(true);
         if (meshRenderer != null)
         {
-            meshRenderer.sharedMaterial.SetInt("_Enabled", (UserDataManager.UserPreferences.AreWaterEffectsEnabled ? 1 : 0));
+            meshRenderer.sharedMaterial.SetInt("_Enabled", (isEnabled ? 1 : 0));
         }
     }
     #endregion

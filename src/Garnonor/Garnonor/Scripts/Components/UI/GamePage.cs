@@ -389,7 +389,7 @@ public class GamePage : MonoBehaviour {
     private void MoveMolusSelection(int newIndex) {
         _currentMolusSelectionIndex = newIndex;
 
-        _bagPanelController.StopHighlightSelection();
+        _bagPanelController.StopHighlightSelection(0.2f);
 
         _bagPanelController.StartHighlightSelection(_currentMolusSelectionIndex);
     }

@@ -101,7 +101,7 @@ public class MoveInputAim : BaseAim
         // Check if target is reached
         if (_triggeredNumber == _occurenceNumber)
         {
-            return _regulationType == AimRegulationTypeEnum.Mandatory ? AimStatusUpdateOnTriggerEnum.BlockSuccess : AimStatusUpdateOnTriggerEnum.BlockFailure;
+            return _regulationType == AimRegulationTypeEnum.Mandatory ? AimStatusUpdateOnTriggerEnum.HasJustSucceed : AimStatusUpdateOnTriggerEnum.HasJustFailed;
         }
         else
         {
@@ -149,7 +149,7 @@ public class ObjectRegulationAim : BaseAim
             // Check if target is reached
             if (_triggeredNumber == _occurenceNumber)
             {
-                return _regulationType == AimRegulationTypeEnum.Mandatory ? AimStatusUpdateOnTriggerEnum.BlockSuccess : AimStatusUpdateOnTriggerEnum.BlockFailure;
+                return _regulationType == AimRegulationTypeEnum.Mandatory ? AimStatusUpdateOnTriggerEnum.HasJustSucceed : AimStatusUpdateOnTriggerEnum.HasJustFailed;
             }
             else
             {

@@ -136,3 +136,79 @@ public enum HeroSpecificMolusActivationModeEnum {
     ThrowOnTargets,
     ChangeEquipmentPrefab
 }
+
+public enum MolusActivationTriggerEnum {
+    ByPlayerManualActivation,
+    OnEncounterHeroOnly,
+    OnEncounterNPCOnly,
+    OnEncounterAnyCharacter
+}
+
+public enum NPCBomberBoyStateEnum {
+    Swimming,
+    WillJump,
+    WillBomb,
+    WillSwimBack,
+    GettingOut
+}
+
+public enum PathFindingOnObstacleEnum {
+    Stop,
+    Force,
+    AttemptNewDirection
+}
+
+public enum PlungerStateEnum {
+    Swimming,
+    WillPlung,
+    GettingOut
+}
+
+public enum PoolLayerEnum {
+    Water,
+    Level,
+    Pool,
+    SelectableTiles,
+    CheckPoint
+}
+
+public enum PoolObjectDepopTypeEnum {
+    Dump,
+    EncounterNPC,
+    EncounterHero,
+    SelfRequest
+}
+
+public enum ResultEnum {
+    Won,
+    Lost
+}
+
+public enum SaveGameContainer {
+    File,
+    PlayerPrefs
+}
+
+public enum SaveGameFormat {
+    Binary,
+    Json
+}
+
+public enum SizeChangeMolusEffectTypeEnum {
+    Size1x2PoolBoard,
+    Size1x2Kayak,
+    Size2x1PoolNoodle
+}
+
+public enum TargettableAreaShapeEnum {
+    Circle,
+    Square,
+    Cross,
+    DirectionLine,
+    SideLine
+}
+
+public enum WaitingActionTypeEnum {
+    MoveHero,
+    ManualMolusActivation
+}

@@ -1,0 +1,107 @@
+using UnityEngine;
+
+// The ScriptableObject assets as their .asset files would hold them: made once, shared by every scene.
+public static class AssetsBuilder
+{
+    #region Private members
+
+    private static SettingsSO _settings;
+    private static PrefabLibrarySO _prefabLibrary;
+    private static EffectsSO _effects;
+    private static BadgesSO _badges;
+    private static DemoLevelsSO _demoLevels;
+
+    #endregion
+
+
+
+    #region Assets
+
+    // Only the values that have no default in SettingsSO: the save containers and formats, and the chapters
+    public static SettingsSO Settings
+    {
+        get
+        {
+            if (_settings == null)
+            {
+                _settings = Create<SettingsSO>("Settings");
+                _settings.UserAppDataContainer = SaveGameContainer.File;
+                _settings.UserStatDataContainer = SaveGameContainer.File;
+                _settings.UserCompletionContainer = SaveGameContainer.File;
+                _settings.LocalAchievementsResultContainer = SaveGameContainer.File;
+                _settings.UserPreferencesFormat = SaveGameFormat.Json;
+                _settings.NbChapters = 4;
+            }
+            return _settings;
+        }
+    }
+
+    public static PrefabLibrarySO PrefabLibrary
+    {
+        get
+        {
+            if (_prefabLibrary == null)
+            {
+                _prefabLibrary = Create<PrefabLibrarySO>("PrefabLibrary");
+            }
+            return _prefabLibrary;
+        }
+    }
+
+    public static EffectsSO Effects
+    {
+        get
+        {
+            if (_effects == null)
+            {
+                _effects = Create<EffectsSO>("Effects");
+                _effects.VignetteShader = Shader.Find("Hidden/Vignette");
+                _effects.FreezeMaterial = new Material(Shader.Find("Sprites/Freeze")) { name = "Freeze" };
+                _effects.FreezeDisabledMaterial = new Material(Shader.Find("Sprites/Default")) { name = "FreezeDisabled" };
+                _effects.UnderwaterMaterial = new Material(Shader.Find("Sprites/Underwater")) { name = "Underwater" };
+                _effects.ShadowOnWaterMaterial = new Material(Shader.Find("Sprites/Default")) { name = "ShadowOnWater" };
+            }
+            return _effects;
+        }
+    }
+
+    public static BadgesSO Badges
+    {
+        get
+        {
+            if (_badges == null)
+            {
+                _badges = Create<BadgesSO>("Badges");
+            }
+            return _badges;
+        }
+    }
+
+    public static DemoLevelsSO DemoLevels
+    {
+        get
+        {
+            if (_demoLevels == null)
+            {
+                _demoLevels = Create<DemoLevelsSO>("DemoLevels");
+                _demoLevels.DemoLevels = new DemoLevel[0];
+            }
+            return _demoLevels;
+        }
+    }
+
+    #endregion
+
+
+
+    #region Helpers
+
+    private static T Create<T>(string name) where T : ScriptableObject
+    {
+        T asset = ScriptableObject.CreateInstance<T>();
+        asset.name = name;
+        return asset;
+    }
+
+    #endregion
+}

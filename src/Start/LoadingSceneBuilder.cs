@@ -1,0 +1,40 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityStandardAssets.ImageEffects;
+
+// Scene 0 as the Unity scene holds it: the Global Controllers, the loading page and the main camera.
+public static class LoadingSceneBuilder
+{
+    public static void Build()
+    {
+        // Global Controllers (kept across scenes by its singletons)
+        GameObject globalControllers = new GameObject("Global Controllers");
+        globalControllers.tag = AssetsBuilder.Settings.GlobalControllersTag;
+        Main main = globalControllers.AddComponent<Main>();
+        main.SettingsSO = AssetsBuilder.Settings;
+        main.PrefabLibrarySO = AssetsBuilder.PrefabLibrary;
+        main.EffectsSO = AssetsBuilder.Effects;
+        main.BadgesSO = AssetsBuilder.Badges;
+        main.DemoLevelsSO = AssetsBuilder.DemoLevels;
+        globalControllers.AddComponent<TmxController>();
+        globalControllers.AddComponent<AchievementsManager>();
+        globalControllers.AddComponent<SettingsManager>();
+        SoundLibraryBuilder.Fill(globalControllers.AddComponent<SoundManager>());
+        globalControllers.AddComponent<CutscenesManager>();
+
+        // Loading page with its progress bar
+        GameObject loadingPage = new GameObject("LoadingPage");
+        GameObject progressBar = new GameObject("ProgressBar");
+        progressBar.transform.SetParent(loadingPage.transform, false);
+        LoadingPage page = loadingPage.AddComponent<LoadingPage>();
+        page.ProgressBar = progressBar.AddComponent<Slider>();
+        page.GlobalControllers = globalControllers;
+
+        // Main camera, after the page: the vignette reads the effects asset that Main publishes on the page's start
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        mainCamera.AddComponent<Camera>().orthographic = true;
+        mainCamera.AddComponent<Vignette>();
+        mainCamera.AddComponent<BlurOptimized>().enabled = false;
+    }
+}

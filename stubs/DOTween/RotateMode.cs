@@ -1,0 +1,5 @@
+// Stand-in for DOTween (DG.Tweening): rotate modes (Fast = shortest route, as DOTween).
+namespace DG.Tweening
+{
+    public enum RotateMode { Fast }
+}

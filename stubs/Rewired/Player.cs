@@ -1,0 +1,30 @@
+// Stand-in for Rewired: a player's actions, answered from the host's input (Rewired.InputHost).
+using System.Collections.Generic;
+
+namespace Rewired
+{
+    public class Player
+    {
+        internal Player() { }
+
+        public ControllerHelper controllers { get; } = new ControllerHelper();
+
+        public float GetAxis(string actionName) => InputHost.Axis(actionName);
+
+        public bool GetButtonDown(string actionName) => InputHost.Down(actionName);
+
+        public bool GetButtonUp(string actionName) => InputHost.Up(actionName);
+
+        // No joystick is connected.
+        public sealed class ControllerHelper
+        {
+            readonly List<Joystick> _joysticks = new List<Joystick>();
+
+            internal ControllerHelper() { }
+
+            public IList<Joystick> Joysticks => _joysticks.AsReadOnly();
+
+            public int joystickCount => _joysticks.Count;
+        }
+    }
+}

@@ -1,0 +1,29 @@
+// Stand-in for the Unity engine (UnityEngine.UI): toggle; changing isOn raises onValueChanged (a click is isOn = !isOn).
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable
+    {
+        [SerializeField] private bool m_IsOn;
+
+        public ToggleEvent onValueChanged = new ToggleEvent();
+
+        public bool isOn
+        {
+            get => m_IsOn;
+            set
+            {
+                if (m_IsOn == value) return;
+                m_IsOn = value;
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+    }
+}

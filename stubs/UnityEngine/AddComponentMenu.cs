@@ -1,0 +1,13 @@
+// Stand-in for the Unity engine (UnityEngine): attribute, the component's place in the editor menu.
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class AddComponentMenu : Attribute
+    {
+        public AddComponentMenu(string menuName) { componentMenu = menuName; }
+
+        public string componentMenu { get; }
+    }
+}

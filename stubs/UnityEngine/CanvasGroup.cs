@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine): group alpha and interactivity of a UI subtree.
+namespace UnityEngine
+{
+    public sealed class CanvasGroup : Behaviour
+    {
+        public float alpha = 1f;
+        public bool interactable = true;
+        public bool blocksRaycasts = true;
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine): attribute, one component of this type per GameObject (inspector rule).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Class, Inherited = false)]
+    public sealed class DisallowMultipleComponent : Attribute
+    {
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for the Unity engine (UnityEngine): drawing calls (nothing is drawn).
+namespace UnityEngine
+{
+    public static class Graphics
+    {
+        public static void Blit(Texture source, RenderTexture dest) { }
+        public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) { }
+    }
+}

@@ -1,0 +1,65 @@
+// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, touches as set by EngineHost for each frame), KeyCode, Touch.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private static readonly HashSet<KeyCode> Next = new HashSet<KeyCode>(), Now = new HashSet<KeyCode>(), Before = new HashSet<KeyCode>();
+        private static Touch[] _touches = new Touch[0];
+
+        public static Vector3 mousePosition { get; internal set; }
+        public static int touchCount => _touches.Length;
+        public static Touch[] touches => (Touch[])_touches.Clone();
+        public static Touch GetTouch(int index) => _touches[index];
+
+        public static bool GetKey(KeyCode key) => Now.Contains(key);
+        public static bool GetKeyDown(KeyCode key) => Now.Contains(key) && !Before.Contains(key);
+        public static bool GetKeyUp(KeyCode key) => Before.Contains(key) && !Now.Contains(key);
+        public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
+        public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
+
+        internal static void Set(KeyCode key, bool down) { if (down) Next.Add(key); else Next.Remove(key); }
+        internal static void SetTouches(Touch[] touches) => _touches = touches ?? new Touch[0];
+
+        // A new frame: what the host set becomes the current state; the previous one gives the down/up edges.
+        internal static void NextFrame()
+        {
+            Before.Clear();
+            Before.UnionWith(Now);
+            Now.Clear();
+            Now.UnionWith(Next);
+        }
+
+        internal static void Clear()
+        {
+            Next.Clear();
+            Now.Clear();
+            Before.Clear();
+            _touches = new Touch[0];
+            mousePosition = Vector3.zero;
+        }
+    }
+
+    public struct Touch
+    {
+        public int fingerId;
+        public Vector2 position;
+        public TouchPhase phase;
+    }
+
+    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
+
+    public enum KeyCode
+    {
+        None = 0, Backspace = 8, Tab = 9, Return = 13, Escape = 27, Space = 32,
+        Alpha0 = 48, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+        A = 97, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
+        Delete = 127, KeypadEnter = 271,
+        UpArrow = 273, DownArrow = 274, RightArrow = 275, LeftArrow = 276,
+        F1 = 282, F2, F3, F4, F5, F6, F7, F8, F9, F10, F11, F12,
+        RightShift = 303, LeftShift = 304, RightControl = 305, LeftControl = 306, RightAlt = 307, LeftAlt = 308,
+        Mouse0 = 323, Mouse1, Mouse2
+    }
+}

@@ -1,0 +1,70 @@
+// Stand-in for the Unity engine (UnityEngine): Object, the base of engine objects (fake null, Instantiate, Destroy, Find).
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        private static int _lastId;
+        private readonly int _id = ++_lastId;
+        internal string _name = "";
+        internal bool _destroyed;
+
+        public string name
+        {
+            get => this is Component c && c._go != null ? c._go._name : _name;
+            set { if (this is Component c && c._go != null) c._go._name = value; else _name = value; }
+        }
+
+        public HideFlags hideFlags { get; set; }
+
+        public int GetInstanceID() => _id;
+        public override int GetHashCode() => _id;
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
+        public override string ToString() => _destroyed ? "null" : name + " (" + GetType().FullName + ")";
+
+        // Unity's fake null: a destroyed object equals null.
+        private static bool Dead(Object o) => ReferenceEquals(o, null) || o._destroyed;
+        public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
+        public static bool operator !=(Object a, Object b) => !(a == b);
+        public static implicit operator bool(Object exists) => !Dead(exists);
+
+        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, true);
+        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, false);
+        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Cloner.Instantiate(original, parent, worldPositionStays);
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Instantiate(original, null, true, position, rotation);
+
+        public static void Destroy(Object obj) => Destroy(obj, 0f);
+        public static void Destroy(Object obj, float t) { if (obj != null) EngineHost._destroyQueue.Add((obj, Time._time + t)); }
+        public static void DestroyImmediate(Object obj) { if (obj != null) obj.DestroyNow(); }
+        internal virtual void DestroyNow() => _destroyed = true;
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
+            if (go != null) go.transform.root.gameObject._ddol = true;
+        }
+
+        // Live objects only: not destroyed, not part of an asset, active unless includeInactive.
+        public static T FindObjectOfType<T>(bool includeInactive = false) where T : Object
+        {
+            T[] all = FindObjectsOfType<T>(includeInactive);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static T[] FindObjectsOfType<T>(bool includeInactive = false) where T : Object
+        {
+            var found = new List<T>();
+            foreach (GameObject go in EngineHost._objects)
+            {
+                if (go._destroyed || !(includeInactive || go.activeInHierarchy) || go.IsAsset) continue;
+                if (go is T g) found.Add(g);
+                foreach (Component c in go._comps) if (c is T t) found.Add(t);
+            }
+            return found.ToArray();
+        }
+    }
+
+    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
+}

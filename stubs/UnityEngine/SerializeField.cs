@@ -1,0 +1,10 @@
+// Stand-in for the Unity engine (UnityEngine): attribute, a private field that is serialized (copied by Instantiate).
+using System;
+
+namespace UnityEngine
+{
+    [AttributeUsage(AttributeTargets.Field)]
+    public sealed class SerializeField : Attribute
+    {
+    }
+}
