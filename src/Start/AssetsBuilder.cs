@@ -43,6 +43,7 @@ public static class AssetsBuilder
             if (_prefabLibrary == null)
             {
                 _prefabLibrary = Create<PrefabLibrarySO>("PrefabLibrary");
+                // each builder fills its part of the library
             }
             return _prefabLibrary;
         }

@@ -102,6 +102,7 @@ namespace UnityEngine
             foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && go._t._parent == null) go.DestroyNow();
             _objects.Clear();
             _behaviours.Clear();
+            Object._world++;
             _destroyQueue.Clear();
             Coroutine.All.Clear();
             SceneManager._active = -1;

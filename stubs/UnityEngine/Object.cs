@@ -8,6 +8,8 @@ namespace UnityEngine
     {
         private static int _lastId;
         private readonly int _id = ++_lastId;
+        internal static int _world;
+        private readonly int _bornInWorld = _world;
         internal string _name = "";
         internal bool _destroyed;
 
@@ -21,11 +23,11 @@ namespace UnityEngine
 
         public int GetInstanceID() => _id;
         public override int GetHashCode() => _id;
-        public override bool Equals(object other) => other is Object o ? this == o : other == null && _destroyed;
+        public override bool Equals(object other) => other is Object o ? this == o : other == null && Dead(this);
         public override string ToString() => _destroyed ? "null" : name + " (" + GetType().FullName + ")";
 
-        // Unity's fake null: a destroyed object equals null.
-        private static bool Dead(Object o) => ReferenceEquals(o, null) || o._destroyed;
+        // Unity's fake null: a destroyed object equals null, and so does any object of a world that EngineHost.Reset ended.
+        private static bool Dead(Object o) => ReferenceEquals(o, null) || o._destroyed || o._bornInWorld != _world;
         public static bool operator ==(Object a, Object b) => Dead(a) || Dead(b) ? Dead(a) && Dead(b) : ReferenceEquals(a, b);
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object exists) => !Dead(exists);

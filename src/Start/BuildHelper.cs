@@ -1,0 +1,74 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+// What the Unity editor does when it lays out a scene or a prefab: objects, children, placeholder art and button wiring.
+public static class BuildHelper
+{
+    #region Objects
+
+    public static GameObject Child(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name);
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    // A UI child (RectTransform), as the editor's UI menu makes it
+    public static GameObject UIChild(GameObject parent, string name)
+    {
+        GameObject child = new GameObject(name, typeof(RectTransform));
+        child.transform.SetParent(parent.transform, false);
+        return child;
+    }
+
+    public static T Add<T>(GameObject parent, string name) where T : Component
+    {
+        return Child(parent, name).AddComponent<T>();
+    }
+
+    #endregion
+
+
+
+    #region Art and UI
+
+    // Missing art is a blank placeholder of the tile's size, named after the picture it stands for
+    public static Sprite Blank(string name)
+    {
+        Sprite sprite = Sprite.Create(new Texture2D(180, 180), new Rect(0, 0, 180, 180), new Vector2(0.5f, 0.5f), 1f);
+        sprite.name = name;
+        return sprite;
+    }
+
+    public static SpriteRenderer SpriteChild(GameObject parent, string name, string spriteName = null)
+    {
+        SpriteRenderer spriteRenderer = Add<SpriteRenderer>(parent, name);
+        spriteRenderer.sprite = Blank(spriteName ?? name);
+        return spriteRenderer;
+    }
+
+    public static Text TextChild(GameObject parent, string name, string text = "")
+    {
+        Text label = UIChild(parent, name).AddComponent<Text>();
+        label.text = text;
+        return label;
+    }
+
+    public static Image ImageChild(GameObject parent, string name, string spriteName = null)
+    {
+        Image image = UIChild(parent, name).AddComponent<Image>();
+        image.sprite = Blank(spriteName ?? name);
+        return image;
+    }
+
+    // A button calling a method of target, as the inspector's OnClick list does (kept by prefab clones)
+    public static Button ButtonChild(GameObject parent, string name, Object target, string methodName)
+    {
+        Button button = ImageChild(parent, name).gameObject.AddComponent<Button>();
+        button.onClick.AddPersistentListener(target, methodName);
+        return button;
+    }
+
+    #endregion
+}
