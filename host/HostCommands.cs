@@ -165,7 +165,7 @@ public static class HostCommands
         EngineHost.Log.Write(sb.ToString());
     }
 
-    // One line per active object: its name, text, sprite, alpha, button, toggle and slider
+    // One line per active object: its name, text, place, sprite, alpha, button, toggle and slider
     private static void Describe(Transform t, int depth, StringBuilder sb)
     {
         if (!t.gameObject.activeSelf)
@@ -174,9 +174,15 @@ public static class HostCommands
         }
         sb.Append(' ', depth * 2).Append(t.name);
         Text text = t.GetComponent<Text>();
-        if (text != null)
+        TextMesh mesh = t.GetComponent<TextMesh>();
+        if (text != null || mesh != null)
         {
-            sb.Append(" \"").Append(text.text.Replace("\n", "\\n")).Append('"');
+            sb.Append(" \"").Append((text != null ? text.text : mesh.text).Replace("\n", "\\n")).Append('"');
+        }
+        Vector3 p = t.localPosition;
+        if (!(t is RectTransform) && (p.x != 0 || p.y != 0))
+        {
+            sb.Append(" at=(").Append(p.x.ToString("0.##", Inv)).Append(',').Append(p.y.ToString("0.##", Inv)).Append(')');
         }
         Image image = t.GetComponent<Image>();
         SpriteRenderer sprite = t.GetComponent<SpriteRenderer>();

@@ -44,6 +44,9 @@ public static class AssetsBuilder
             {
                 _prefabLibrary = Create<PrefabLibrarySO>("PrefabLibrary");
                 // each builder fills its part of the library
+                LevelPrefabsBuilder.Fill(_prefabLibrary);
+                PoolObjectPrefabsBuilder.Fill(_prefabLibrary); // after the hero prefabs: the equipment moluses use them
+                NPCPrefabsBuilder.Fill(_prefabLibrary); // after the objects' builder: emitters use its moving moluses
             }
             return _prefabLibrary;
         }

@@ -1,3 +1,4 @@
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.UI;
@@ -71,4 +72,35 @@ public static class BuildHelper
     }
 
     #endregion
+
+
+
+    #region Inspector
+
+    // A serialized field that is not public (a base class's included), as the inspector sets it
+    public static void SetField(Object target, string field, object value)
+    {
+        System.Type type = target.GetType();
+        while (type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) == null)
+        {
+            type = type.BaseType;
+        }
+        type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+    }
+
+    #endregion
+
+
+
+    // The main camera of every scene: orthographic, with the vignette and the (off) blur that the settings and panels switch
+    public static Camera MainCamera()
+    {
+        GameObject mainCamera = new GameObject("Main Camera");
+        mainCamera.tag = "MainCamera";
+        Camera camera = mainCamera.AddComponent<Camera>();
+        camera.orthographic = true;
+        mainCamera.AddComponent<Vignette>();
+        mainCamera.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>().enabled = false;
+        return camera;
+    }
 }

@@ -6,5 +6,7 @@ public static class GameStart
     public static void RegisterScenes()
     {
         EngineHost.RegisterScene("LoadingScene", LoadingSceneBuilder.Build);
+        EngineHost.RegisterScene("LevelSelectScene", LevelSelectSceneBuilder.Build);
+        EngineHost.RegisterScene("GameScene", GameSceneBuilder.Build);
     }
 }

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityStandardAssets.ImageEffects;
 
 // Scene 0 as the Unity scene holds it: the Global Controllers, the loading page and the main camera.
 public static class LoadingSceneBuilder
@@ -31,10 +30,6 @@ public static class LoadingSceneBuilder
         page.GlobalControllers = globalControllers;
 
         // Main camera, after the page: the vignette reads the effects asset that Main publishes on the page's start
-        GameObject mainCamera = new GameObject("Main Camera");
-        mainCamera.tag = "MainCamera";
-        mainCamera.AddComponent<Camera>().orthographic = true;
-        mainCamera.AddComponent<Vignette>();
-        mainCamera.AddComponent<BlurOptimized>().enabled = false;
+        BuildHelper.MainCamera();
     }
 }

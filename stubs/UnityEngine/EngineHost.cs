@@ -118,13 +118,12 @@ namespace UnityEngine
             Raise(Resetting);
         }
 
+        // To the behaviours enabled when the phase begins (one enabled meanwhile waits for the next frame, as in Unity)
         private static void SendToStarted(Msg msg)
         {
-            int count = _behaviours.Count;
-            for (int i = 0; i < count; i++)
+            foreach (MonoBehaviour b in _behaviours.FindAll(b => b._started && b._onEnabled && !b._destroyed))
             {
-                MonoBehaviour b = _behaviours[i];
-                if (b._started && b._onEnabled && !b._destroyed) b.Send(msg);
+                if (b._onEnabled && !b._destroyed) b.Send(msg);
             }
         }
 

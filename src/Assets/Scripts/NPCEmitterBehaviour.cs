@@ -49,7 +49,6 @@ public class NPCEmitterBehaviour : MonoBehaviour
                     _emitterState = EmitterBaseStateEnum.Stopped;
                     break;
                 case EmitterLoopingModeEnum.LoopAfterEmission:
-                    Loop();
                     break;
                 default:
                     _emitterState = EmitterBaseStateEnum.WaitingForDepop;
@@ -63,6 +62,9 @@ public class NPCEmitterBehaviour : MonoBehaviour
     {
         switch (_emitterState)
         {
+            case EmitterBaseStateEnum.IsEmitting:
+                Loop();
+                break;
             case EmitterBaseStateEnum.PreparingToEmit:
                 if (_npcController.Item.SkipXTurns <= 0)
                 {

@@ -60,7 +60,7 @@ public class MoveableNPCPlungerBehaviour : MoveableNPCBehaviour
     {
         if (MoveableController.Item.SkipXTurns == 0)
         {
-            if (this._plungerState == PlungerStateEnum.Swimming)
+            if (this._plungerState == PlungerStateEnum.Swimming && MoveableController.NbCompletedMoves == 0)
             {
                 MultipleSpritesController[] multipleSpritesControllers = MoveableController.SpritesTransform.GetComponentsInChildren<MultipleSpritesController>();
                 for (int i = 0; i < multipleSpritesControllers.Length; i++)
