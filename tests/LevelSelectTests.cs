@@ -140,10 +140,9 @@ public class LevelSelectTests
         }
     }
 
-    // A new run of the game (the current level, a static, starts at 1) on a returning player's data
+    // A new run of the game on a returning player's data
     private static TestGame Boot(Action setup = null)
     {
-        UserDataManager.CurrentLevel = 1;
         return new TestGame(TestGame.ReturningPlayer(setup)).Run("wait 3");
     }
 

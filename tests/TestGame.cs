@@ -1,5 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -7,12 +11,14 @@ using UnityEngine;
 // Boots the game through its start as the host does, on a data folder of its own, and keeps what it prints.
 internal sealed class TestGame : IDisposable
 {
+    private static Dictionary<FieldInfo, object> _firstRunStatics;
     private readonly StringWriter _log = new StringWriter();
 
     public TestGame(string dataDir = null)
     {
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         EngineHost.Log = _log;
+        StartAsNewProcess();
         HostCommands.Boot(DataDir);
     }
 
@@ -47,7 +53,6 @@ internal sealed class TestGame : IDisposable
     // A returning player plays a level from the level select, until the player's turn
     public static TestGame PlayLevel(int chapter, int level)
     {
-        UserDataManager.CurrentLevel = 1; // a static: what the previous test left
         var game = new TestGame(ReturningPlayer()).Run("wait 3");
         for (int i = 1; i < chapter; i++)
         {
@@ -58,6 +63,26 @@ internal sealed class TestGame : IDisposable
             game.Run("key RightArrow");
         }
         return game.Run("key Space", "wait 6");
+    }
+
+    // Each test runs the game as a new process would: its static fields are put back as they were before the first boot
+    private static void StartAsNewProcess()
+    {
+        if (_firstRunStatics == null)
+        {
+            Type[] types = typeof(Main).Assembly.GetTypes().Where(t => !t.ContainsGenericParameters).ToArray();
+            foreach (Type type in types)
+            {
+                RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            }
+            _firstRunStatics = types.SelectMany(t => t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                                    .Where(f => !f.IsLiteral && !f.IsInitOnly)
+                                    .ToDictionary(f => f, f => f.GetValue(null));
+        }
+        foreach (KeyValuePair<FieldInfo, object> field in _firstRunStatics)
+        {
+            field.Key.SetValue(null, field.Value);
+        }
     }
 
     public void Dispose()
