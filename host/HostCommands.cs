@@ -51,6 +51,7 @@ public static class HostCommands
                 case "click": Click(Required(name)); break;
                 case "tap": Swipe(F(a[1]), F(a[2]), F(a[1]), F(a[2]), 0); break;
                 case "swipe": Swipe(F(a[1]), F(a[2]), F(a[3]), F(a[4]), SwipeFrames); break;
+                case "fps": EngineHost.FrameRate = int.Parse(a[1], Inv); break;
                 case "show": Show(name); break;
                 case "quit": EngineHost.Quit(); break;
                 default: Print("Unknown command: " + line); break;

@@ -17,6 +17,8 @@ internal sealed class TestGame : IDisposable
     public TestGame(string dataDir = null)
     {
         DataDir = dataDir ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        // The last run's objects go first, with its statics and data folder, as they go when a player quits
+        EngineHost.Reset();
         EngineHost.Log = _log;
         StartAsNewProcess();
         HostCommands.Boot(DataDir);
@@ -50,10 +52,10 @@ internal sealed class TestGame : IDisposable
         }
     }
 
-    // A returning player plays a level from the level select, until the player's turn
-    public static TestGame PlayLevel(int chapter, int level)
+    // A returning player (with more saved progress by setup) plays a level from the level select, until the player's turn
+    public static TestGame PlayLevel(int chapter, int level, Action setup = null)
     {
-        var game = new TestGame(ReturningPlayer()).Run("wait 3");
+        var game = new TestGame(ReturningPlayer(setup)).Run("wait 3");
         for (int i = 1; i < chapter; i++)
         {
             game.Run("button Next Chapter", "wait 1");

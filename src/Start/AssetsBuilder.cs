@@ -17,7 +17,7 @@ public static class AssetsBuilder
 
     #region Assets
 
-    // Only the values that have no default in SettingsSO: the save containers and formats, and the chapters
+    // Only the values that have no default in SettingsSO (the save containers and formats), the chapters, and a rating threshold the 8 levels reach
     public static SettingsSO Settings
     {
         get
@@ -31,6 +31,7 @@ public static class AssetsBuilder
                 _settings.LocalAchievementsResultContainer = SaveGameContainer.File;
                 _settings.UserPreferencesFormat = SaveGameFormat.Json;
                 _settings.NbChapters = 4;
+                _settings.NbLevelsWonToAskForRating = 5;
             }
             return _settings;
         }

@@ -30,10 +30,12 @@ public static class GameSceneBuilder
         GameView view = controllers.AddComponent<GameView>();
         NavigationController navigation = controllers.AddComponent<NavigationController>();
         controllers.AddComponent<ShadowController>();
+        controllers.AddComponent<CycleThroughPortals>();
         gameManager.GlobalControllers = globalControllers;
         navigation.GamePage = page;
+        navigation.MainPanel = page.MainPanel;
 
-        BuildHelper.MainCamera();
+        BuildHelper.MainCamera().gameObject.AddComponent<CameraFollowing>();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         // The board: layers in a zone shaken at the world's origin; the check-point clones stay inert
@@ -50,6 +52,13 @@ public static class GameSceneBuilder
         view.SelectedSprite = BuildHelper.Blank("SelectedTile");
         view.SpriteOverallPrefab = _spriteOverallPrefab;
         view.BagIsFullSprite = BuildHelper.Blank("BagIsFull");
+        // Day and night go round on the background's material; the chapter's weather blows over the board
+        SpriteRenderer background = view.Background.GetComponent<SpriteRenderer>();
+        background.sharedMaterial = new Material(Shader.Find("Sprites/DayNight")) { name = "DayNight" };
+        view.Background.AddComponent<DayNightEffect>().DayNightMaterial = background.sharedMaterial;
+        WeatherManager weather = BuildHelper.Child(view.GameZone, "Weather").AddComponent<WeatherManager>();
+        weather.WindParticleSystem = BuildHelper.Add<ParticleSystem>(weather.gameObject, "WindParticles");
+        weather.SandParticleSystem = BuildHelper.Add<ParticleSystem>(weather.gameObject, "SandParticles");
 
         page.LoadingBackground = new GameObject("LoadingBackground");
         page.LoadingBackground.AddComponent<SpriteRenderer>().sprite = BuildHelper.Blank("LoadingBackground");
@@ -59,6 +68,8 @@ public static class GameSceneBuilder
 
         // HUD
         GameObject canvas = new GameObject("Canvas", typeof(RectTransform));
+        canvas.AddComponent<CanvasScaler>();
+        canvas.AddComponent<LargeScreenCanvasScaler>();
         BuildMainPanel(canvas, page);
         BuildBag(canvas, page);
         page.EffectiveMolusOnHeroPanel = BuildEffectiveMolusPanel(canvas);
@@ -72,6 +83,9 @@ public static class GameSceneBuilder
         page.MolusTutorialTargetArrow.SetActive(false);
         page.InfoPanel = BuildInfoPanel(canvas);
         navigation.InfoPanel = page.InfoPanel.GetComponent<InfoPanel>();
+        GameObject notification = Group(canvas, "AchievementsNotificationPanel");
+        notification.AddComponent<AchievementsNotificationPanel>().Text = BuildHelper.TextChild(notification, "AchievementsNotificationText");
+        notification.SetActive(false);
 
         // Over-panels: their canvas is shown with them, and blocks the game's input meanwhile
         page.OverCanvas = BuildHelper.UIChild(canvas, "OverCanvas");
@@ -141,7 +155,33 @@ public static class GameSceneBuilder
         objectives.SwimOutCompletionImage = BuildHelper.ImageChild(objectives.SubPanel.gameObject, "SwimOutCompletionImage", "SwimOutUnknown");
         objectives.SwimOutCompletedSprite = BuildHelper.Blank("SwimOutCompleted");
         objectives.GoalsPanel = BuildHelper.UIChild(objectives.SubPanel.gameObject, "GoalsPanel").transform;
+        // A row per goal besides swimming out: two at most in the shipped levels
+        BuildGoalRow(objectives.GoalsPanel.gameObject);
+        BuildGoalRow(objectives.GoalsPanel.gameObject);
+        page.ObjectivesPanel.AddComponent<LargeScreenPanelOffsetter>();
         page.ObjectivesPanel.SetActive(false);
+    }
+
+    // A goal's row: its completion icon (shown by its setup) and five aim slots, filled from the last
+    private static void BuildGoalRow(GameObject goalsPanel)
+    {
+        GameObject row = BuildHelper.UIChild(goalsPanel, "Goal");
+        GoalController goal = row.AddComponent<GoalController>();
+        goal.AimsPanel = BuildHelper.UIChild(row, "AimsPanel").transform;
+        for (int i = 0; i < 5; i++)
+        {
+            AimController aim = BuildHelper.UIChild(goal.AimsPanel.gameObject, "Aim").AddComponent<AimController>();
+            aim.AimImage = aim.gameObject.AddComponent<Image>();
+            aim.OccurenceBadge = BuildHelper.UIChild(aim.gameObject, "OccurenceBadge");
+            aim.OccurenceNumber = BuildHelper.TextChild(aim.OccurenceBadge, "OccurenceNumber");
+            aim.OccurenceBadge.SetActive(false);
+        }
+        goal.GoalCompletionImage = BuildHelper.ImageChild(row, "GoalCompletionImage");
+        goal.GoalCompletionImage.gameObject.SetActive(false);
+        goal.CompletedSprite = BuildHelper.Blank("GoalCompleted");
+        goal.UnknownSprite = BuildHelper.Blank("GoalUnknown");
+        goal.WillFailSprite = BuildHelper.Blank("GoalWillFail");
+        goal.WillSucceedSprite = BuildHelper.Blank("GoalWillSucceed");
     }
 
     // The win (or loss) screen that CutscenesManager shows, with Restart, Next and Level select
@@ -149,12 +189,21 @@ public static class GameSceneBuilder
     {
         GameObject panel = Group(canvas, "InfoPanel");
         InfoPanel info = panel.AddComponent<InfoPanel>();
+        // The next chapter's number, and a post-game objective row (a stub: hidden)
+        GameObject nextChapter = BuildHelper.UIChild(panel, "NextChapterPanel");
+        nextChapter.AddComponent<NextChapterNumberDisplay>().NextChapterText = BuildHelper.TextChild(nextChapter, "NextChapterText");
+        GameObject objectiveRow = BuildHelper.UIChild(panel, "ObjectiveContainerPanel");
+        objectiveRow.AddComponent<CanvasGroup>();
+        objectiveRow.AddComponent<ObjectiveContainerPanel>();
         info.LevelNumberText = BuildHelper.TextChild(panel, "InfoLevelNumberText");
         info.TitleText = BuildHelper.TextChild(panel, "InfoTitleText");
         info.RestartButton = BuildHelper.ButtonChild(panel, "InfoRestartButton", info, "RestartButtonHandler").gameObject;
         info.NextButton = BuildHelper.ButtonChild(panel, "InfoNextButton", info, "NextButtonHandler").gameObject;
         BuildHelper.ButtonChild(panel, "InfoLevelSelectButton", info, "LevelSelectButtonHandler");
-        info.AnimationWin = BuildHelper.UIChild(panel, "AnimationWin");
+        info.AnimationWin = BuildHelper.ImageChild(panel, "AnimationWin", "Win_0").gameObject;
+        AnimationWinController win = info.AnimationWin.AddComponent<AnimationWinController>();
+        win.Image = info.AnimationWin.GetComponent<Image>();
+        info.AnimationWin.AddComponent<MultipleSpritesController>().Data = new[] { new MultipleSpriteData { Sprite = win.Image.sprite }, new MultipleSpriteData { Sprite = BuildHelper.Blank("Win_1") } };
         info.AnimationWin.SetActive(false);
         info.AnimationLost = BuildHelper.UIChild(panel, "AnimationLost");
         info.AnimationLost.SetActive(false);

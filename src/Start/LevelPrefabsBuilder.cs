@@ -18,20 +18,31 @@ public static class LevelPrefabsBuilder
         library.LadderPrefab = Portal("LadderPrefab");
         library.PortalPrefab = Portal("PortalPrefab");
         library.LinePrefab = SpritePrefab("LinePrefab");
+        // a thin line sweeps across the tiles the line forbids
+        ForbiddenTileEffect forbidden = library.LinePrefab.AddComponent<ForbiddenTileEffect>();
+        forbidden.Sprite = BuildHelper.Blank("ForbiddenLine");
+        forbidden.PositionXCurve = new AnimationCurve(new Keyframe(0f, 0f));
+        forbidden.PositionYCurve = new AnimationCurve(new Keyframe(0f, -1f), new Keyframe(1f, 1f), new Keyframe(2f, -1f)) { postWrapMode = WrapMode.Loop };
         library.CornerPrefab = SpritePrefab("CornerPrefab");
 
-        // Decos (those of a pool pop in and out with it)
+        // Decos (those of a pool pop in and out with it): with a drop shadow, swaying in the wind (softly: slower), a shadow on
+        // the water (tinted by the chapter), fires
+        Material wind = new Material(Shader.Find("Sprites/Wind")) { name = "Wind" };
+        Material sprites = new Material(Shader.Find("Sprites/Default")) { name = "Sprites" };
         library.TiledDecoPrefab = Deco("TiledDecoPrefab");
         library.TiledDecoShadowPrefab = Deco("TiledDecoShadowPrefab");
-        library.TiledDecoWindPrefab = Deco("TiledDecoWindPrefab");
-        library.TiledDecoSoftWindPrefab = Deco("TiledDecoSoftWindPrefab");
+        library.TiledDecoShadowPrefab.AddComponent<SpriteShadow>();
+        library.TiledDecoWindPrefab = Wind(Deco("TiledDecoWindPrefab"), wind, sprites, 5f);
+        library.TiledDecoSoftWindPrefab = Wind(Deco("TiledDecoSoftWindPrefab"), wind, sprites, 2f);
         library.TiledShadowOnWaterPrefab = Deco("TiledShadowOnWaterPrefab");
+        library.TiledShadowOnWaterPrefab.GetComponent<SpriteRenderer>().sharedMaterial = AssetsBuilder.Effects.ShadowOnWaterMaterial;
         library.FreeDecoPrefab = Deco("FreeDecoPrefab");
         library.FreeDecoShadowPrefab = Deco("FreeDecoShadowPrefab");
-        library.FreeDecoWindPrefab = Deco("FreeDecoWindPrefab");
-        library.FreeDecoSoftWindPrefab = Deco("FreeDecoSoftWindPrefab");
-        library.CampfirePrefab = Deco("CampfirePrefab");
-        library.BBQPrefab = Deco("BBQPrefab");
+        library.FreeDecoShadowPrefab.AddComponent<SpriteShadow>();
+        library.FreeDecoWindPrefab = Wind(Deco("FreeDecoWindPrefab"), wind, sprites, 5f);
+        library.FreeDecoSoftWindPrefab = Wind(Deco("FreeDecoSoftWindPrefab"), wind, sprites, 2f);
+        library.CampfirePrefab = Fire("CampfirePrefab");
+        library.BBQPrefab = Fire("BBQPrefab");
 
         // Hero and its equipment
         library.Hero1x2OnPoolBoardPrefab = Hero("Hero1x2OnPoolBoardPrefab", 1, 2);
@@ -48,16 +59,19 @@ public static class LevelPrefabsBuilder
         }
 
         // Particles, shades, trails, tutorials
-        library.DrownParticleSystem = Particles("DrownParticleSystem");
-        library.FightParticleSystem = Particles("FightParticleSystem");
-        library.SpeedParticleSystem = Particles("SpeedParticleSystem");
-        library.RicochetParticleSystem = Particles("RicochetParticleSystem");
-        library.ImpactParticleSystem = Particles("ImpactParticleSystem");
-        library.SplashParticleSystem = Particles("SplashParticleSystem");
+        // (the one-shot ones go when they are over; the speed one goes with its effect)
+        library.DrownParticleSystem = Particles("DrownParticleSystem", true);
+        library.FightParticleSystem = Particles("FightParticleSystem", true);
+        BuildHelper.SpriteChild(library.FightParticleSystem, "Star").gameObject.AddComponent<SpiralInverseMovement>();
+        library.SpeedParticleSystem = Particles("SpeedParticleSystem", false);
+        library.RicochetParticleSystem = Particles("RicochetParticleSystem", true);
+        library.ImpactParticleSystem = Particles("ImpactParticleSystem", true);
+        library.SplashParticleSystem = Particles("SplashParticleSystem", true);
         library.WaterCircleShade = SpritePrefab("WaterCircleShade", true);
         library.ThrowableDefaultTrail = SpritePrefab("ThrowableDefaultTrail");
         library.ThrowableSmallTrail = SpritePrefab("ThrowableSmallTrail");
         library.TutorialArrow = SpritePrefab("TutorialArrow", true);
+        library.TutorialArrow.AddComponent<ObjectBumpEffect>();
         library.MolusTutorialArrow = EngineHost.NewPrefab("MolusTutorialArrow");
         library.MolusTutorialArrow.AddComponent<RectTransform>();
         BuildHelper.ImageChild(library.MolusTutorialArrow, "Arrow", "MolusTutorialArrow");
@@ -75,6 +89,7 @@ public static class LevelPrefabsBuilder
         if (withPicture)
         {
             spriteRenderer.sprite = BuildHelper.Blank(name);
+            prefab.AddComponent<VariantLoader>();
         }
         return prefab;
     }
@@ -83,6 +98,29 @@ public static class LevelPrefabsBuilder
     {
         GameObject prefab = SpritePrefab(name);
         prefab.AddComponent<DecoPopVisualBehaviour>();
+        return prefab;
+    }
+
+    // Sways while the environment effects are on (the shader's wave times run), plain otherwise
+    private static GameObject Wind(GameObject deco, Material material, Material defaultMaterial, float speed)
+    {
+        WindEffect wind = deco.AddComponent<WindEffect>();
+        wind.Material = material;
+        wind.DefaultMaterial = defaultMaterial;
+        wind.AutoPlayWaveX = wind.AutoPlayWaveY = true;
+        wind.AutoPlaySpeedX = wind.AutoPlaySpeedY = speed;
+        return deco;
+    }
+
+    // A fire (its sound when it appears), its particles, and its flames swaying on top of it
+    private static GameObject Fire(string name)
+    {
+        GameObject prefab = Deco(name);
+        BuildHelper.Add<ParticleSystem>(prefab, "Fire");
+        GameObject flames = BuildHelper.SpriteChild(prefab, "Flames", name + "_Flames").gameObject;
+        flames.AddComponent<SetSpriteOnTopOfParent>();
+        flames.AddComponent<AutoRotateController>().IsOscillating = true;
+        prefab.AddComponent<CampfireController>();
         return prefab;
     }
 
@@ -100,9 +138,13 @@ public static class LevelPrefabsBuilder
         GameObject prefab = EngineHost.NewPrefab(name);
         SpriteRenderer arrow = BuildHelper.SpriteChild(prefab, "Arrow", name + "_Arrow");
         arrow.gameObject.AddComponent<Animator>();
-        BuildHelper.Add<SpriteRenderer>(prefab, "Sprite");
-        BuildHelper.Add<SpriteRenderer>(prefab, "Sprite_Under");
+        SpriteRenderer sprite = BuildHelper.Add<SpriteRenderer>(prefab, "Sprite");
+        // seen through the water: tinted by it, wobbling
+        SpriteRenderer under = BuildHelper.Add<SpriteRenderer>(prefab, "Sprite_Under");
+        under.sharedMaterial = AssetsBuilder.Effects.UnderwaterMaterial;
+        under.gameObject.AddComponent<UnderWaterSpriteEffect>().AlphaBasedOnSprite = sprite;
         prefab.AddComponent<PortalControllerSetup>().Arrow = arrow.gameObject;
+        prefab.AddComponent<VariantLoader>();
         return prefab;
     }
 
@@ -129,13 +171,18 @@ public static class LevelPrefabsBuilder
         prefab.AddComponent<CharacterBadgeController>();
         prefab.AddComponent<MolusEffectHeroVisualBehaviour>().ReceiverSprite = sprites;
         prefab.AddComponent<WaterShadesController>().ShadesContainer = shades;
+        prefab.AddComponent<VariantLoader>();
         return prefab;
     }
 
-    private static GameObject Particles(string name)
+    private static GameObject Particles(string name, bool selfDestroy)
     {
         GameObject prefab = EngineHost.NewPrefab(name);
         prefab.AddComponent<ParticleSystem>();
+        if (selfDestroy)
+        {
+            prefab.AddComponent<SelfDestroyParticleSystem>();
+        }
         return prefab;
     }
 

@@ -21,6 +21,8 @@ public static class LevelSelectSceneBuilder
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         GameObject pageObject = new GameObject("LevelSelectPage", typeof(RectTransform));
+        pageObject.AddComponent<CanvasScaler>();
+        pageObject.AddComponent<LargeScreenCanvasScaler>();
         LevelSelectPage page = pageObject.AddComponent<LevelSelectPage>();
         pageObject.AddComponent<NavigationController>().LevelSelectPage = page;
 

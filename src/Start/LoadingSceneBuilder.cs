@@ -20,6 +20,9 @@ public static class LoadingSceneBuilder
         globalControllers.AddComponent<SettingsManager>();
         SoundLibraryBuilder.Fill(globalControllers.AddComponent<SoundManager>());
         globalControllers.AddComponent<CutscenesManager>();
+        // The build's watermark at the bottom of every screen, and the (empty) debug overlay
+        globalControllers.AddComponent<BuildName>();
+        globalControllers.AddComponent<DebugMonitor>();
 
         // Loading page with its progress bar
         GameObject loadingPage = new GameObject("LoadingPage");

@@ -18,6 +18,8 @@ public static class NPCPrefabsBuilder
         library.NPC1x2OnKayakPrefab = Swimmer("NPC1x2OnKayakPrefab", 1, 2);
         library.NPC2x1OnPoolNoodlePrefab = Swimmer("NPC2x1OnPoolNoodlePrefab", 2, 1);
         library.NPCStaticPrefab = NPC("NPCStaticPrefab", 1, 1);
+        // standing in the water, it ripples now and then
+        library.NPCStaticPrefab.GetComponent<WaterShadesController>().Autorun = true;
 
         // Plunges straight over corners, lines and obstacles, and is forced out at the far border
         GameObject plunger = NPC("NPCPlungerPrefab", 1, 1, 0, 0, 2);
@@ -108,6 +110,7 @@ public static class NPCPrefabsBuilder
             frames[i] = new MultipleSpriteData { Sprite = BuildHelper.Blank(name + "_" + i), Sequence = frameSequences[i] };
         }
         sprites.gameObject.AddComponent<MultipleSpritesController>().Data = frames;
+        character.AddComponent<VariantLoader>();
         return sprites.gameObject;
     }
 }

@@ -10,7 +10,7 @@ public static class SettingsPanelBuilder
         panel.SetActive(false);
         panel.AddComponent<CanvasGroup>();
         SettingsPanel settings = panel.AddComponent<SettingsPanel>();
-        settings.BackgroundButton = BuildHelper.ButtonChild(panel, "SettingsBackground", settings, "Hide").gameObject;
+        settings.BackgroundButton = Background(panel, "SettingsBackground", settings);
         settings.SoundsButton = ToggleChild(panel, "SoundsButton", "SoundsOn", settings, "OnSoundsClicked");
         settings.MusicButton = ToggleChild(panel, "MusicButton", "MusicOn", settings, "OnMusicClicked");
         settings.FullscreenButton = ToggleChild(panel, "FullscreenButton", "FullscreenOn", settings, "OnFullscreenClicked");
@@ -23,18 +23,28 @@ public static class SettingsPanelBuilder
         settings.MusicOffImage = BuildHelper.Blank("MusicOff");
         settings.FullscreenOnImage = BuildHelper.Blank("FullscreenOn");
         settings.FullscreenOffImage = BuildHelper.Blank("FullscreenOff");
+        // enlarges the button a joystick selects
+        panel.AddComponent<ButtonHighlighter>();
 
         GameObject aboutPanel = BuildHelper.UIChild(overCanvas, "AboutPanel");
         aboutPanel.SetActive(false);
         aboutPanel.AddComponent<CanvasGroup>();
         AboutPanel about = aboutPanel.AddComponent<AboutPanel>();
-        about.BackgroundButton = BuildHelper.ButtonChild(aboutPanel, "AboutBackground", about, "Hide").gameObject;
+        about.BackgroundButton = Background(aboutPanel, "AboutBackground", about);
         about.TitleText = BuildHelper.TextChild(aboutPanel, "AboutTitle", "About");
         about.VersionText = BuildHelper.TextChild(aboutPanel, "VersionText");
         about.PublisherLogo = BuildHelper.ImageChild(aboutPanel, "PublisherLogo").gameObject;
         about.ThanksText = BuildHelper.TextChild(aboutPanel, "ThanksText", "Thanks for playing!").gameObject;
         settings.AboutPanel = aboutPanel;
         return settings;
+    }
+
+    // The full-screen button behind the panel that closes it: clear, darkened when there is no blur
+    private static GameObject Background(GameObject panel, string name, Object target)
+    {
+        Button button = BuildHelper.ButtonChild(panel, name, target, "Hide");
+        button.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+        return button.gameObject;
     }
 
     // A toggle button (on), its image swapped by the panel and resized back to its layout size
@@ -52,6 +62,7 @@ public static class SettingsPanelBuilder
         LayoutElement layout = button.AddComponent<LayoutElement>();
         layout.preferredWidth = 180f;
         layout.preferredHeight = 180f;
+        button.GetComponent<RectTransform>().sizeDelta = new Vector2(180f, 180f);
         return button;
     }
 }

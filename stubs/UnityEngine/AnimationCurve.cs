@@ -9,6 +9,9 @@ namespace UnityEngine
     {
         [SerializeField] private Keyframe[] m_Keys;
 
+        // After the last key: clamped (Default) or repeated (Loop).
+        public WrapMode postWrapMode;
+
         public AnimationCurve() : this(new Keyframe[0]) { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
 
@@ -30,6 +33,8 @@ namespace UnityEngine
         public float Evaluate(float time)
         {
             if (m_Keys == null || m_Keys.Length == 0) return 0f;
+            float length = m_Keys[m_Keys.Length - 1].time - m_Keys[0].time;
+            if (postWrapMode == WrapMode.Loop && length > 0 && time > m_Keys[0].time) time = m_Keys[0].time + (time - m_Keys[0].time) % length;
             if (time <= m_Keys[0].time) return m_Keys[0].value;
             for (int i = 1; i < m_Keys.Length; i++)
             {

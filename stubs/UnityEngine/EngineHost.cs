@@ -20,6 +20,8 @@ namespace UnityEngine
         public static string StreamingAssetsPath { get; set; } = Path.Combine(AppContext.BaseDirectory, "StreamingAssets");
         public static TextWriter Log { get => _log ?? Console.Out; set => _log = value; }
         public static bool QuitRequested { get; private set; }
+        // Frames a second of the simulated machine (60; fewer = a slow machine, each frame lasting longer); back to 60 on Reset.
+        public static int FrameRate { get; set; } = 60;
 
         // FrameStarting: time and input of the new frame are set, no script has run. Updating: after every Update, before coroutines.
         public static event Action FrameStarting, Updating, Resetting;
@@ -43,10 +45,10 @@ namespace UnityEngine
         public static void Step()
         {
             Time.frameCount++;
-            Time.unscaledDeltaTime = 1f / 60f;
-            Time.deltaTime = Time.timeScale / 60f;
-            Time._time += Time.timeScale / 60.0;
-            Time._unscaledTime += 1 / 60.0;
+            Time.unscaledDeltaTime = 1f / FrameRate;
+            Time.deltaTime = Time.timeScale / FrameRate;
+            Time._time += Time.timeScale / (double)FrameRate;
+            Time._unscaledTime += 1.0 / FrameRate;
             _endOfFrameStarted = false;
             Input.NextFrame();
             Raise(FrameStarting);
@@ -111,6 +113,7 @@ namespace UnityEngine
             Time.deltaTime = Time.unscaledDeltaTime = 0;
             Time.timeScale = 1;
             Time.frameCount = 0;
+            FrameRate = 60;
             Input.Clear();
             Random.Reseed();
             PlayerPrefs.Reload();

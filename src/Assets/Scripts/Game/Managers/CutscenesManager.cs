@@ -26,14 +26,6 @@ public class CutscenesManager : MonoBehaviour
         }
 
         NavigationController navigationController = FindObjectOfType<NavigationController>();
-        if (navigationController == null || navigationController.InfoPanel == null)
-        {
-            // No win screen in this scene: straight on to what comes next
-            DebugHelper.LogWarning("No InfoPanel to show the win: next level");
-            UserDataManager.DoNextLevelAction();
-            return;
-        }
-
         InfoPanel infoPanel = navigationController.InfoPanel;
         infoPanel.gameObject.SetActive(true);
         infoPanel.Setup(UserDataManager.CurrentChapter,

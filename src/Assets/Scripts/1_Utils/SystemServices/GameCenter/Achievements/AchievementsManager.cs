@@ -33,16 +33,12 @@ public class AchievementsManager : MonoBehaviour
 
     public bool IsCompleted(AchievementEnum achievement)
     {
-        return _localAchievementsResult != null && _localAchievementsResult.IsCompleted(achievement);
+        return _localAchievementsResult.IsCompleted(achievement);
     }
 
     // Once per achievement: saved, sent to the store, announced by the scene's notification panel
     public void CompleteAchievement(AchievementEnum achievement)
     {
-        if (_localAchievementsResult == null)
-        {
-            Init();
-        }
         if (_localAchievementsResult.IsCompleted(achievement))
         {
             return;
