@@ -55,7 +55,7 @@ public class GoalsTests
             if (button == "InfoLevelSelectButton")
             {
                 Transform levelTwo = GameObject.Find("LevelsPanel").transform.GetChild(1);
-                Assert.Equal(new[] { "ObjectiveCompleted", "ObjectiveCompleted" }, levelTwo.Find("ObjectivesPanel").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+                Assert.Equal(new[] { "GoalCompleted", "GoalCompleted" }, levelTwo.Find("ObjectivesPanel").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
                 Assert.Equal("2/10", Label("ObjectivesCounterText"));
             }
             else

@@ -15,8 +15,8 @@ public class LevelSelectTests
             Assert.Equal("I", Label("Title"));
             Transform levels = GameObject.Find("LevelsPanel").transform;
             Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Enumerable.Range(0, levels.childCount).Select(i => levels.GetChild(i).Find("NumberText").GetComponent<Text>().text));
-            Assert.Equal(new[] { "ObjectiveCompleted", "ObjectiveUnknown" }, Indicators(levels.GetChild(1)));
-            Assert.Equal(new[] { "ObjectiveUnknown", "ObjectiveUnknown", "ObjectiveUnknown" }, Indicators(levels.GetChild(2)));
+            Assert.Equal(new[] { "GoalCompleted", "GoalUnknown" }, Indicators(levels.GetChild(1)));
+            Assert.Equal(new[] { "GoalUnknown", "GoalUnknown", "GoalUnknown" }, Indicators(levels.GetChild(2)));
             Assert.Equal("1/10", Label("ObjectivesCounterText"));
             Assert.Null(GameObject.Find("PreviousButton"));
 

@@ -92,6 +92,76 @@ public static class BuildHelper
 
 
 
+    #region Prefabs of both scenes
+
+    private static GameObject _inputManagerPrefab, _objectiveIndicatorPrefab;
+
+    // Rewired's input manager, instantiated by the pages when the scene has none
+    public static GameObject InputManagerPrefab()
+    {
+        if (_inputManagerPrefab == null)
+        {
+            _inputManagerPrefab = EngineHost.NewPrefab("Rewired Input Manager");
+            _inputManagerPrefab.AddComponent<Rewired.InputManager>();
+        }
+        return _inputManagerPrefab;
+    }
+
+    // A goal's indicator, on the level buttons and on the objectives button
+    public static GameObject ObjectiveIndicatorPrefab()
+    {
+        if (_objectiveIndicatorPrefab == null)
+        {
+            _objectiveIndicatorPrefab = EngineHost.NewPrefab("ObjectiveIndicator");
+            _objectiveIndicatorPrefab.AddComponent<RectTransform>();
+            _objectiveIndicatorPrefab.AddComponent<Image>();
+            _objectiveIndicatorPrefab.AddComponent<LayoutElement>();
+            ObjectiveFulfilIndicatorController indicator = _objectiveIndicatorPrefab.AddComponent<ObjectiveFulfilIndicatorController>();
+            indicator.CompletedSprite = Blank("GoalCompleted");
+            indicator.UnknownSprite = Blank("GoalUnknown");
+            indicator.WillFailSprite = Blank("GoalWillFail");
+            indicator.WillSucceedSprite = Blank("GoalWillSucceed");
+        }
+        return _objectiveIndicatorPrefab;
+    }
+
+    // A character's prefab: its "Sprites" child, water shades, size, pop, badge and the visual of the moluses it receives
+    public static GameObject CharacterPrefab<TEffectVisual>(string name, int width, int height, params int[] frameSequences) where TEffectVisual : AbstractMolusEffectReceiverBaseVisualBehaviour
+    {
+        GameObject character = EngineHost.NewPrefab(name);
+        GameObject sprites = FramesChild(character, name, frameSequences);
+        GameObject shades = Child(character, "ShadesContainer");
+        if (width > 1 || height > 1)
+        {
+            TiledItemControllerSetup setup = character.AddComponent<TiledItemControllerSetup>();
+            setup.Width = width;
+            setup.Height = height;
+        }
+        character.AddComponent<CharacterBasePopVisualBehaviour>();
+        character.AddComponent<CharacterBadgeController>();
+        character.AddComponent<TEffectVisual>().ReceiverSprite = sprites;
+        character.AddComponent<WaterShadesController>().ShadesContainer = shades;
+        return character;
+    }
+
+    // A character's "Sprites" child, its frames (one a sequence number given) swapped by a MultipleSpritesController
+    public static GameObject FramesChild(GameObject character, string name, params int[] frameSequences)
+    {
+        SpriteRenderer sprites = SpriteChild(character, "Sprites", name);
+        MultipleSpriteData[] frames = new MultipleSpriteData[frameSequences.Length];
+        for (int i = 0; i < frames.Length; i++)
+        {
+            frames[i] = new MultipleSpriteData { Sprite = Blank(name + "_" + i), Sequence = frameSequences[i] };
+        }
+        sprites.gameObject.AddComponent<MultipleSpritesController>().Data = frames;
+        character.AddComponent<VariantLoader>();
+        return sprites.gameObject;
+    }
+
+    #endregion
+
+
+
     // The main camera of every scene: orthographic, with the vignette and the (off) blur that the settings and panels switch
     public static Camera MainCamera()
     {

@@ -1,4 +1,3 @@
-using Rewired;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -9,7 +8,7 @@ public static class GameSceneBuilder
     #region Private members
 
     // The scene's own prefabs (assets, made once per run)
-    private static GameObject _inputManagerPrefab, _bagSlotPrefab, _indicatorPrefab, _selectableTilePrefab, _spriteOverallPrefab;
+    private static GameObject _bagSlotPrefab, _selectableTilePrefab, _spriteOverallPrefab;
 
     #endregion
 
@@ -17,7 +16,7 @@ public static class GameSceneBuilder
 
     public static void Build()
     {
-        if (_inputManagerPrefab == null)
+        if (_bagSlotPrefab == null)
         {
             BuildPrefabs();
         }
@@ -62,7 +61,7 @@ public static class GameSceneBuilder
 
         page.LoadingBackground = new GameObject("LoadingBackground");
         page.LoadingBackground.AddComponent<SpriteRenderer>().sprite = BuildHelper.Blank("LoadingBackground");
-        page.InputManagerPrefab = _inputManagerPrefab;
+        page.InputManagerPrefab = BuildHelper.InputManagerPrefab();
         page.JoystickHelpImage = BuildHelper.Blank("JoystickHelp");
         page.KeyboardHelpImage = BuildHelper.Blank("KeyboardHelp");
 
@@ -145,7 +144,7 @@ public static class GameSceneBuilder
         GoalsButtonController goalsButton = page.ObjectivesButtonPanel.AddComponent<GoalsButtonController>();
         BuildHelper.ButtonChild(page.ObjectivesButtonPanel, "ObjectivesButton", page, "ObjectivesButtonHandler");
         goalsButton.GoalsCompletionPanel = BuildHelper.UIChild(page.ObjectivesButtonPanel, "GoalsCompletionPanel").transform;
-        goalsButton.IndicatorPrefab = _indicatorPrefab;
+        goalsButton.IndicatorPrefab = BuildHelper.ObjectiveIndicatorPrefab();
 
         page.ObjectivesPanel = Group(canvas, "ObjectivesPanel");
         ObjectivesPanel objectives = page.ObjectivesPanel.AddComponent<ObjectivesPanel>();
@@ -247,9 +246,6 @@ public static class GameSceneBuilder
 
     private static void BuildPrefabs()
     {
-        _inputManagerPrefab = EngineHost.NewPrefab("Rewired Input Manager");
-        _inputManagerPrefab.AddComponent<InputManager>();
-
         // A bag slot: its turning background, the molus picture and the uses badge
         _bagSlotPrefab = EngineHost.NewPrefab("BagSlot");
         _bagSlotPrefab.AddComponent<RectTransform>();
@@ -261,16 +257,6 @@ public static class GameSceneBuilder
         slot.BadgePanel = BuildHelper.UIChild(_bagSlotPrefab, "SlotBadge");
         slot.BadgePanel.AddComponent<CanvasGroup>().alpha = 0f;
         slot.BadgeText = BuildHelper.TextChild(slot.BadgePanel, "SlotBadgeText");
-
-        _indicatorPrefab = EngineHost.NewPrefab("ObjectiveIndicator");
-        _indicatorPrefab.AddComponent<RectTransform>();
-        _indicatorPrefab.AddComponent<Image>();
-        _indicatorPrefab.AddComponent<LayoutElement>();
-        ObjectiveFulfilIndicatorController indicator = _indicatorPrefab.AddComponent<ObjectiveFulfilIndicatorController>();
-        indicator.CompletedSprite = BuildHelper.Blank("GoalCompleted");
-        indicator.UnknownSprite = BuildHelper.Blank("GoalUnknown");
-        indicator.WillFailSprite = BuildHelper.Blank("GoalWillFail");
-        indicator.WillSucceedSprite = BuildHelper.Blank("GoalWillSucceed");
 
         // A target tile, clicked through its collider
         _selectableTilePrefab = EngineHost.NewPrefab("SelectableTile");

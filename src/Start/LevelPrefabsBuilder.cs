@@ -151,27 +151,9 @@ public static class LevelPrefabsBuilder
     // Moves straight, pops, shows its turns to wait, receives moluses on its "Sprites" child (two swim frames), leaves shades
     private static GameObject Hero(string name, int width, int height)
     {
-        GameObject prefab = EngineHost.NewPrefab(name);
-        GameObject sprites = BuildHelper.SpriteChild(prefab, "Sprites", name).gameObject;
-        sprites.AddComponent<MultipleSpritesController>().Data = new[]
-        {
-            new MultipleSpriteData { Sprite = BuildHelper.Blank(name + "_0") },
-            new MultipleSpriteData { Sprite = BuildHelper.Blank(name + "_1") }
-        };
-        GameObject shades = BuildHelper.Child(prefab, "ShadesContainer");
-        if (width > 1 || height > 1)
-        {
-            TiledItemControllerSetup setup = prefab.AddComponent<TiledItemControllerSetup>();
-            setup.Width = width;
-            setup.Height = height;
-        }
+        GameObject prefab = BuildHelper.CharacterPrefab<MolusEffectHeroVisualBehaviour>(name, width, height, 0, 0);
         prefab.AddComponent<MoveableHeroBehaviour>();
         prefab.AddComponent<PathFindingStraightBehaviour>();
-        prefab.AddComponent<CharacterBasePopVisualBehaviour>();
-        prefab.AddComponent<CharacterBadgeController>();
-        prefab.AddComponent<MolusEffectHeroVisualBehaviour>().ReceiverSprite = sprites;
-        prefab.AddComponent<WaterShadesController>().ShadesContainer = shades;
-        prefab.AddComponent<VariantLoader>();
         return prefab;
     }
 

@@ -8,7 +8,6 @@ public static class LevelSelectSceneBuilder
     #region Private members
 
     private static GameObject _levelControlPrefab;
-    private static GameObject _inputManagerPrefab;
     private static GameObject _singleAchievementResultPrefab;
 
     #endregion
@@ -52,12 +51,7 @@ public static class LevelSelectSceneBuilder
         page.LoadingOverImage = BuildHelper.ImageChild(pageObject, "LoadingOverImage");
 
         page.LevelControlPrefab = LevelControlPrefab();
-        if (_inputManagerPrefab == null)
-        {
-            _inputManagerPrefab = EngineHost.NewPrefab("InputManager");
-            _inputManagerPrefab.AddComponent<Rewired.InputManager>();
-        }
-        page.InputManagerPrefab = _inputManagerPrefab;
+        page.InputManagerPrefab = BuildHelper.InputManagerPrefab();
     }
 
 
@@ -99,20 +93,12 @@ public static class LevelSelectSceneBuilder
             return _levelControlPrefab;
         }
 
-        GameObject indicator = EngineHost.NewPrefab("ObjectiveFulfilIndicator");
-        indicator.AddComponent<Image>();
-        ObjectiveFulfilIndicatorController indicatorController = indicator.AddComponent<ObjectiveFulfilIndicatorController>();
-        indicatorController.CompletedSprite = BuildHelper.Blank("ObjectiveCompleted");
-        indicatorController.UnknownSprite = BuildHelper.Blank("ObjectiveUnknown");
-        indicatorController.WillFailSprite = BuildHelper.Blank("ObjectiveWillFail");
-        indicatorController.WillSucceedSprite = BuildHelper.Blank("ObjectiveWillSucceed");
-
         _levelControlPrefab = EngineHost.NewPrefab("LevelControl");
         LevelButtonController level = _levelControlPrefab.AddComponent<LevelButtonController>();
         level.Image = BuildHelper.ImageChild(_levelControlPrefab, "Image", "LevelBackground").gameObject;
         level.NumberText = BuildHelper.TextChild(_levelControlPrefab, "NumberText");
         level.ObjectivesPanel = BuildHelper.UIChild(_levelControlPrefab, "ObjectivesPanel").transform;
-        level.ObjectiveFulfilIndicatorPrefab = indicator;
+        level.ObjectiveFulfilIndicatorPrefab = BuildHelper.ObjectiveIndicatorPrefab();
         _levelControlPrefab.AddComponent<Image>();
         _levelControlPrefab.AddComponent<Button>().onClick.AddPersistentListener(level, "ClickHandler");
         _levelControlPrefab.AddComponent<CanvasGroup>();

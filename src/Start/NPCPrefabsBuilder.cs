@@ -60,20 +60,7 @@ public static class NPCPrefabsBuilder
     // Pop, badge, molus effects on its "Sprites" child (frames: their sequences), water shades
     private static GameObject NPC(string name, int width, int height, params int[] frameSequences)
     {
-        GameObject character = EngineHost.NewPrefab(name);
-        GameObject sprites = Sprites(character, name, frameSequences);
-        GameObject shades = BuildHelper.Child(character, "ShadesContainer");
-        if (width > 1 || height > 1)
-        {
-            TiledItemControllerSetup setup = character.AddComponent<TiledItemControllerSetup>();
-            setup.Width = width;
-            setup.Height = height;
-        }
-        character.AddComponent<CharacterBasePopVisualBehaviour>();
-        character.AddComponent<CharacterBadgeController>();
-        character.AddComponent<MolusEffectNPCVisualBehaviour>().ReceiverSprite = sprites;
-        character.AddComponent<WaterShadesController>().ShadesContainer = shades;
-        return character;
+        return BuildHelper.CharacterPrefab<MolusEffectNPCVisualBehaviour>(name, width, height, frameSequences);
     }
 
     private static T Moveable<T>(GameObject character, PathFindingOnObstacleEnum onOutOfPool, PathFindingOnObstacleEnum onLines, PathFindingOnObstacleEnum onStaticCharacters) where T : MoveableNPCBehaviour
@@ -90,7 +77,7 @@ public static class NPCPrefabsBuilder
     private static GameObject Emitter(string name, GameObject emittedPrefab, string emittedSpriteName, EmitterLoopingModeEnum loopingMode, int nbTurnsBeforeLooping)
     {
         GameObject emitter = EngineHost.NewPrefab(name);
-        Sprites(emitter, name, 0, 0);
+        BuildHelper.FramesChild(emitter, name, 0, 0);
         emitter.AddComponent<CharacterBasePopVisualBehaviour>();
         emitter.AddComponent<CharacterBadgeController>();
         NPCEmitterBehaviour emitterBehaviour = emitter.AddComponent<NPCEmitterBehaviour>();
@@ -99,18 +86,5 @@ public static class NPCPrefabsBuilder
         emitterBehaviour.LoopingMode = loopingMode;
         emitterBehaviour.NbTurnsBeforeLooping = nbTurnsBeforeLooping;
         return emitter;
-    }
-
-    private static GameObject Sprites(GameObject character, string name, params int[] frameSequences)
-    {
-        SpriteRenderer sprites = BuildHelper.SpriteChild(character, "Sprites", name);
-        MultipleSpriteData[] frames = new MultipleSpriteData[frameSequences.Length];
-        for (int i = 0; i < frames.Length; i++)
-        {
-            frames[i] = new MultipleSpriteData { Sprite = BuildHelper.Blank(name + "_" + i), Sequence = frameSequences[i] };
-        }
-        sprites.gameObject.AddComponent<MultipleSpritesController>().Data = frames;
-        character.AddComponent<VariantLoader>();
-        return sprites.gameObject;
     }
 }

@@ -23,8 +23,6 @@ namespace UnityEngine.Events
             m_MethodNames.Add(methodName);
         }
 
-        public void RemoveAllListeners() => Listeners.Clear();
-
         protected void InvokePersistent(Type argType, object arg)
         {
             for (int i = 0; i < m_Targets.Count; i++)

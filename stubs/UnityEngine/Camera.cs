@@ -8,7 +8,6 @@ namespace UnityEngine
         public bool orthographic = true;
         public float orthographicSize = 5f;
         public float nearClipPlane = 0.3f;
-        public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
         public DepthTextureMode depthTextureMode;
 
         // The first enabled camera tagged "MainCamera" on an active object.

@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
-        public bool HasProperty(string name) => _values.ContainsKey(name);
         public void SetFloat(string name, float value) => _values[name] = value;
         public float GetFloat(string name) => _values.TryGetValue(name, out object v) && v is float f ? f : 0f;
         public void SetInt(string name, int value) => _values[name] = value;

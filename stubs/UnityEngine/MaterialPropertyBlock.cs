@@ -8,7 +8,6 @@ namespace UnityEngine
         private readonly Dictionary<string, Vector4> _vectors = new Dictionary<string, Vector4>();
 
         public void SetVector(string name, Vector4 value) => _vectors[name] = value;
-        public Vector4 GetVector(string name) => _vectors.TryGetValue(name, out Vector4 v) ? v : default;
         public void Clear() => _vectors.Clear();
 
         internal void CopyFrom(MaterialPropertyBlock other)

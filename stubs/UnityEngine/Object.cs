@@ -21,7 +21,6 @@ namespace UnityEngine
 
         public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() => _id;
         public override int GetHashCode() => _id;
         public override bool Equals(object other) => other is Object o ? this == o : other == null && Dead(this);
         public override string ToString() => _destroyed ? "null" : name + " (" + GetType().FullName + ")";

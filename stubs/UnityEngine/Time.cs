@@ -6,8 +6,6 @@ namespace UnityEngine
         internal static double _time, _unscaledTime;
 
         public static float time => (float)_time;
-        public static float unscaledTime => (float)_unscaledTime;
-        public static float realtimeSinceStartup => (float)_unscaledTime;
         public static float deltaTime { get; internal set; }
         public static float unscaledDeltaTime { get; internal set; }
         public static float timeScale { get; set; } = 1f;
