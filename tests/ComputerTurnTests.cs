@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class ComputerTurnTests
 {
     [Fact]
     public void SwimmersMoveAndTurnAtLinesCornersBordersAndStaticNPCsWhileWaitersCountDown()
     {
-        using (var game = TestGame.PlayLevel(1, 2))
+        using (var game = PlayLevel(1, 2))
         {
             Moves(game, "RightArrow");
             Assert.Equal(new[]
@@ -25,7 +25,7 @@ public class ComputerTurnTests
             Assert.Contains("NPCBreastStrokePrefab (1,5) Down", Places()); // turned at the corner (1,6)
         }
 
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
             Moves(game, "DownArrow", "UpArrow");
             Assert.Contains("NPCBreastStrokePrefab (2,4) Left", Places()); // turned back at the static NPC (4,4)
@@ -40,7 +40,7 @@ public class ComputerTurnTests
     [Fact]
     public void TileMatesAreRearrangedCrowdsAndPreysDrownAndFrontalCrashesBounceBack()
     {
-        using (var game = TestGame.PlayLevel(1, 2))
+        using (var game = PlayLevel(1, 2))
         {
             Moves(game, "RightArrow");
             NPCController[] waiting = Npcs.Where(n => n.Item.SkipXTurns > 0).ToArray();
@@ -64,7 +64,7 @@ public class ComputerTurnTests
     [Fact]
     public void AnNPCReachingTheHeroRestartsTheLevelOrRestoresTheCheckPointSavedOnArrival()
     {
-        using (var game = TestGame.PlayLevel(1, 3))
+        using (var game = PlayLevel(1, 3))
         {
             Moves(game, "RightArrow", "RightArrow", "UpArrow", "UpArrow", "RightArrow"); // the plunger catches the hero
             game.Run("wait 1");
@@ -91,7 +91,7 @@ public class ComputerTurnTests
     [Fact]
     public void ThePlungerWaitsPlungesSwimsAndGetsOut()
     {
-        using (var game = TestGame.PlayLevel(1, 3))
+        using (var game = PlayLevel(1, 3))
         {
             Moves(game, "RightArrow");
             var places = new List<string>();
@@ -113,7 +113,7 @@ public class ComputerTurnTests
     [Fact]
     public void TheBomberBoyJumpsBombsThreeWavesAndSwimsBack()
     {
-        using (var game = TestGame.PlayLevel(1, 3))
+        using (var game = PlayLevel(1, 3))
         {
             Moves(game, "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow");
             game.Run("wait 4");
@@ -150,7 +150,7 @@ public class ComputerTurnTests
     })]
     public void EachEmitterEmitsItsMovingMolusAndAgainAsItsLoopingModeSays(int chapter, string key1, string key2, string[] expected)
     {
-        using (var game = TestGame.PlayLevel(chapter, 1))
+        using (var game = PlayLevel(chapter, 1))
         {
             NPCController[] emitters = Npcs.Where(n => n.GetComponentInChildren<NPCEmitterBehaviour>() != null).ToArray();
             var states = emitters.ToDictionary(n => n, n => "");
@@ -174,11 +174,6 @@ public class ComputerTurnTests
 
 
     #region Helpers
-
-    private static GameManager Manager
-    {
-        get { return GameObject.Find("Scene Controllers").GetComponent<GameManager>(); }
-    }
 
     private static List<NPCController> Npcs
     {
@@ -208,7 +203,7 @@ public class ComputerTurnTests
     // What a check-point restores: the hero, the NPCs, the floating objects, the goals and the moves count
     private static string[] State()
     {
-        return new[] { Manager.HeroController.CurrentCoordinates.ToString(), GameObject.Find("NbMovesText").GetComponent<Text>().text }
+        return new[] { Manager.HeroController.CurrentCoordinates.ToString(), Label("NbMovesText") }
             .Concat(Places())
             .Concat(Manager.FloatingObjectControllers[Manager.CurrentPoolId].Select(o => o.name + " " + o.CurrentCoordinates))
             .Concat(Manager.Level.Goals.Select(g => g.UniqueId + " " + g.GoalCompletion))

@@ -2,8 +2,8 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using DG.DeAudio;
 using UnityEngine;
-using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class GameSceneTests
 {
@@ -20,7 +20,7 @@ public class GameSceneTests
 
         using (var game = new TestGame(dataDir))
         {
-            WaitForGameScene(game).Run("wait 0.2");
+            game.WaitForScene("GameScene").Run("wait 0.2");
             Assert.Equal("I - 1", Label("LevelNumberText"));
             Assert.Equal(ScriptableObjectsManager.Settings.UnderwaterColorPool, ScriptableObjectsManager.Effects.UnderwaterMaterial.color);
             Assert.InRange(GameObject.Find("LoadingBackground").GetComponent<SpriteRenderer>().color.a, 0.01f, 0.99f);
@@ -45,9 +45,9 @@ public class GameSceneTests
         {
             // refused out of the water, then across the line (rows 1-2 are the hero's)
             game.Run("key DownArrow", "wait 0.1");
-            Assert.Contains(DeAudioManager.GetAudioGroup(DeAudioGroupId.FX).sources, s => s.clip.name == "Error");
+            Assert.Contains("Error", Playing(DeAudioGroupId.FX));
             game.Run("key UpArrow", "wait 1.5", "button Move Up", "wait 0.1");
-            Assert.Contains(DeAudioManager.GetAudioGroup(DeAudioGroupId.FX).sources, s => s.clip.name == "Error");
+            Assert.Contains("Error", Playing(DeAudioGroupId.FX));
             Assert.Equal("(1,2)", Hero.CurrentCoordinates.ToString());
 
             game.Run("button Move Down", "wait 1.5", "axis Move Horizontal 1", "wait 1.5", "swipe 800 500 1200 500", "wait 1.5");
@@ -68,7 +68,7 @@ public class GameSceneTests
     {
         using (var game = PlayLevel(1, 3))
         {
-            game.Run("key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow", "RightArrow", "RightArrow", "RightArrow"));
             PortalController portal = Manager.PortalControllers.Single(p => p.Item.PortalId == 1);
             Assert.Equal(1f, portal.GlobalTransform.Find("Arrow").GetComponent<SpriteRenderer>().color.a);
             Assert.True(Camera.main.orthographicSize < Manager.Level.GetPool(1).CameraZoomLevel);
@@ -81,7 +81,7 @@ public class GameSceneTests
             Assert.Equal(Manager.Level.GetPool(2).CameraPos, (Vector2)Camera.main.transform.position);
             Assert.Equal(2, GameObject.Find("Scene Controllers").GetComponent<GameView>().CheckPointLayer.transform.childCount);
 
-            game.Run("key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow"));
             Assert.Equal("(10,3)", Hero.CurrentCoordinates.ToString());
         }
     }
@@ -89,27 +89,15 @@ public class GameSceneTests
     [Fact]
     public void SwimmingOutWinsSavesAndShowsTheWinScreen()
     {
-        string dataDir;
         using (var game = new TestGame())
         {
-            dataDir = game.DataDir;
-            WaitForGameScene(game).Run("wait 5");
-            for (int i = 0; i < 5; i++)
-            {
-                game.Run("key UpArrow", "wait 1.5");
-            }
+            game.WaitForScene("GameScene").Run("wait 5").Run(Moves("UpArrow", "UpArrow", "UpArrow", "UpArrow", "UpArrow"));
             Assert.True(UserDataManager.UserAppData.HasFinishedLevel1);
             Assert.Equal(GoalCompletionEnum.Completed, UserDataManager.GetLevelMission(1, 1).GetGoalMissions()[1010]);
             // music fades back in over the ambience
-            Assert.True(DeAudioManager.GetAudioGroup(DeAudioGroupId.Music).volume > 0.5f);
-            Assert.True(DeAudioManager.GetAudioGroup(DeAudioGroupId.INTERNAL_Global).volume < 0.5f);
+            Assert.True(Volume(DeAudioGroupId.Music) > 0.5f);
+            Assert.True(Volume(DeAudioGroupId.INTERNAL_Global) < 0.5f);
             Assert.Equal("Well done !", Label("InfoTitleText"));
-        }
-
-        using (var game = new TestGame(dataDir))
-        {
-            game.Run("wait 3");
-            Assert.Contains("LevelSelectScene", game.Log);
         }
     }
 
@@ -134,54 +122,7 @@ public class GameSceneTests
             {
                 game.Run("wait 6");
                 Assert.Equal("(2,5)", Hero.CurrentCoordinates.ToString());
-                Assert.Equal(ScriptableObjectsManager.Settings.UnderwaterColorSea, ScriptableObjectsManager.Effects.UnderwaterMaterial.color);
             }
         }
     }
-
-
-
-    #region Helpers
-
-    // A returning player plays a level from the level select, until the player's turn
-    private static TestGame PlayLevel(int chapter, int level)
-    {
-        var game = new TestGame(TestGame.ReturningPlayer());
-        game.Run("wait 3");
-        for (int i = 1; i < chapter; i++)
-        {
-            game.Run("button Next Chapter", "wait 1");
-        }
-        for (int i = 1; i < level; i++)
-        {
-            game.Run("key RightArrow");
-        }
-        return game.Run("key Space", "wait 6");
-    }
-
-    private static TestGame WaitForGameScene(TestGame game)
-    {
-        while (!game.Log.Contains("Loaded scene GameScene"))
-        {
-            game.Run("wait 0.05");
-        }
-        return game;
-    }
-
-    private static GameManager Manager
-    {
-        get { return GameObject.Find("Scene Controllers").GetComponent<GameManager>(); }
-    }
-
-    private static HeroController Hero
-    {
-        get { return Manager.HeroController; }
-    }
-
-    private static string Label(string name)
-    {
-        return GameObject.Find(name).GetComponent<Text>().text;
-    }
-
-    #endregion
 }

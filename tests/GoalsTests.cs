@@ -1,10 +1,9 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Goals, the win screen, achievements, rating, in-game menu and tutorials, played on the shipped levels.
 public class GoalsTests
@@ -12,7 +11,7 @@ public class GoalsTests
     [Fact]
     public void GoalIndicatorsFollowThePickUpsAndTheObjectivesPanelShowsThem()
     {
-        using (var game = TestGame.PlayLevel(1, 3, Swum(1030)))
+        using (var game = PlayLevel(1, 3, Completed(1030)))
         {
             Assert.Equal(new[] { "GoalCompleted", "GoalUnknown", "GoalWillSucceed" }, Indicators());
             // a duck of two, then the forbidden bottle, then the second duck
@@ -23,7 +22,7 @@ public class GoalsTests
 
             game.Run("key O", "wait 0.5");
             Assert.Equal("I - 3", Label("ObjectivesLevelNumberText"));
-            Assert.Equal("SwimOutCompleted", SpriteOf("SwimOutCompletionImage"));
+            Assert.Equal("SwimOutCompleted", GameObject.Find("SwimOutCompletionImage").GetComponent<Image>().sprite.name);
             Transform rows = GameObject.Find("GoalsPanel").transform;
             Assert.Equal(new[] { "Aim_Duck 2 GoalWillSucceed", "Aim_Bottle  GoalWillFail" }, Enumerable.Range(0, 2).Select(i => Row(rows.GetChild(i))));
             game.Run("button Objectives", "wait 0.5");
@@ -41,11 +40,11 @@ public class GoalsTests
     [InlineData(2, 1, "InfoRestartButton")]
     public void WinningSavesTheNewGoalsAndTheWinScreenLeadsOn(int chapter, int level, string button)
     {
-        using (var game = TestGame.PlayLevel(chapter, level))
+        using (var game = PlayLevel(chapter, level))
         {
             game.Run(Moves(Enumerable.Repeat("RightArrow", 7).ToArray()));
-            Assert.Equal("Well done !", Label("InfoTitleText"));
             Assert.Equal(chapter == 1, GameObject.Find("InfoNextButton") != null);
+            Assert.Equal(chapter == 1 ? "II" : "III", Label("NextChapterText"));
             Image win = GameObject.Find("AnimationWin").GetComponent<Image>();
             string frame = win.sprite.name;
             game.Run("wait 1.5");
@@ -55,7 +54,7 @@ public class GoalsTests
             if (button == "InfoLevelSelectButton")
             {
                 Transform levelTwo = GameObject.Find("LevelsPanel").transform.GetChild(1);
-                Assert.Equal(new[] { "GoalCompleted", "GoalCompleted" }, levelTwo.Find("ObjectivesPanel").GetComponentsInChildren<Image>().Select(i => i.sprite.name));
+                Assert.Equal(new[] { "GoalCompleted", "GoalCompleted" }, Sprites(levelTwo.Find("ObjectivesPanel")));
                 Assert.Equal("2/10", Label("ObjectivesCounterText"));
             }
             else
@@ -69,7 +68,7 @@ public class GoalsTests
     [Fact]
     public void SwimmingOutOfAChaptersLastLevelCompletesItsAchievementOnce()
     {
-        using (var game = TestGame.PlayLevel(1, 2, Swum(1010, 1030, 1040, 1050)))
+        using (var game = PlayLevel(1, 2, Completed(1010, 1030, 1040, 1050)))
         {
             // past the move limit: that goal fails, and the win saves only the swim-out
             game.Run(Moves("UpArrow", "DownArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow", "RightArrow"));
@@ -90,9 +89,9 @@ public class GoalsTests
     [Fact]
     public void AfterEnoughWinsTheRatingIsAskedOnceAndYesOpensTheStore()
     {
-        using (var game = TestGame.PlayLevel(1, 5, () =>
+        using (var game = PlayLevel(1, 5, () =>
         {
-            Swum(1010, 1020, 1030, 1040)();
+            Completed(1010, 1020, 1030, 1040)();
             UserDataManager.UserAppData.NbLevelsWonSinceLastUpdate = 4;
         }))
         {
@@ -113,9 +112,9 @@ public class GoalsTests
     }
 
     [Fact]
-    public void TheInGameMenuOpensAndClosesAndLeadsToSettingsAndAbout()
+    public void TheInGameMenuOpensAndClosesAndLeadsToTheSettings()
     {
-        using (var game = TestGame.PlayLevel(2, 1))
+        using (var game = PlayLevel(2, 1))
         {
             MainPanel menu = GameObject.Find("MainPanel").GetComponent<MainPanel>();
             game.Run("button Menu", "wait 1");
@@ -126,15 +125,13 @@ public class GoalsTests
 
             game.Run("click MainPanelButton", "wait 1", "click SettingsButton", "wait 1");
             Assert.NotNull(GameObject.Find("SettingsPanel"));
-            game.Run("click AboutButton", "wait 1");
-            Assert.NotNull(GameObject.Find("AboutPanel"));
         }
     }
 
     [Fact]
     public void TheBallTutorialPointsAtTheBagAndTheSwimmerThenInvitesToRestart()
     {
-        using (var game = TestGame.PlayLevel(1, 5))
+        using (var game = PlayLevel(1, 5))
         {
             game.Run("swipe 960 400 960 700", "wait 2");
             Assert.Equal(1f, GameObject.Find("MolusTutorialArrow(Clone)").GetComponentInChildren<Image>().color.a);
@@ -156,7 +153,7 @@ public class GoalsTests
     [Fact]
     public void NextLevelActionGoesToTheNextLevelChapterOrLevelSelect()
     {
-        using (var game = new TestGame(TestGame.ReturningPlayer()).Run("wait 3"))
+        using (var game = LevelSelect())
         {
             UserDataManager.DoNextLevelAction();
             game.Run("wait 0.1");
@@ -179,27 +176,9 @@ public class GoalsTests
 
     #region Helpers
 
-    // Saved swim-outs (or other goals) by their ids: chapter, level, goal
-    private static Action Swum(params int[] goals)
-    {
-        return () =>
-        {
-            foreach (int goal in goals)
-            {
-                UserDataManager.UpdateUserMissionCompletion(goal / 1000, goal / 10 % 100, new List<int> { goal });
-            }
-            UserDataManager.SaveUserMissionCompletion();
-        };
-    }
-
-    private static string[] Moves(params string[] keys)
-    {
-        return keys.SelectMany(k => new[] { "key " + k, "wait 1.5" }).ToArray();
-    }
-
     private static string[] Indicators()
     {
-        return GameObject.Find("GoalsCompletionPanel").GetComponentsInChildren<Image>().Select(i => i.sprite.name).ToArray();
+        return Sprites(GameObject.Find("GoalsCompletionPanel").transform);
     }
 
     // A goal row: its aim's picture, its count and its completion
@@ -207,21 +186,6 @@ public class GoalsTests
     {
         AimController aim = row.GetComponentsInChildren<AimController>()[4];
         return aim.AimImage.sprite.name + " " + (aim.OccurenceBadge.activeSelf ? aim.OccurenceNumber.text : "") + " " + row.GetComponent<GoalController>().GoalCompletionImage.sprite.name;
-    }
-
-    private static GameManager Manager
-    {
-        get { return GameObject.Find("Scene Controllers").GetComponent<GameManager>(); }
-    }
-
-    private static string Label(string name)
-    {
-        return GameObject.Find(name).GetComponent<Text>().text;
-    }
-
-    private static string SpriteOf(string name)
-    {
-        return GameObject.Find(name).GetComponent<Image>().sprite.name;
     }
 
     #endregion

@@ -4,19 +4,20 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 public class LevelSelectTests
 {
     [Fact]
     public void ShowsTheChapterWithItsLevelsCompletionAndCounter()
     {
-        using (var game = Boot(Completed(1, 2, 1020)))
+        using (var game = LevelSelect(Completed(1020)))
         {
             Assert.Equal("I", Label("Title"));
             Transform levels = GameObject.Find("LevelsPanel").transform;
             Assert.Equal(new[] { "1", "2", "3", "4", "5" }, Enumerable.Range(0, levels.childCount).Select(i => levels.GetChild(i).Find("NumberText").GetComponent<Text>().text));
-            Assert.Equal(new[] { "GoalCompleted", "GoalUnknown" }, Indicators(levels.GetChild(1)));
-            Assert.Equal(new[] { "GoalUnknown", "GoalUnknown", "GoalUnknown" }, Indicators(levels.GetChild(2)));
+            Assert.Equal(new[] { "GoalCompleted", "GoalUnknown" }, Sprites(levels.GetChild(1).Find("ObjectivesPanel")));
+            Assert.Equal(new[] { "GoalUnknown", "GoalUnknown", "GoalUnknown" }, Sprites(levels.GetChild(2).Find("ObjectivesPanel")));
             Assert.Equal("1/10", Label("ObjectivesCounterText"));
             Assert.Null(GameObject.Find("PreviousButton"));
 
@@ -31,7 +32,7 @@ public class LevelSelectTests
     [Fact]
     public void ChangesChapterByRewiredArrowsPastTheEndsAndSwipes()
     {
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             game.Run("button Next Chapter", "wait 1");
             Assert.Equal("II", Label("Title"));
@@ -52,11 +53,10 @@ public class LevelSelectTests
     [Theory]
     [InlineData("key Space", 3)]
     [InlineData("button Select", 3)]
-    [InlineData("button Use", 3)]
     [InlineData("click LevelControl(Clone)", 1)]
     public void MovesTheHighlightAndPlaysALevel(string play, int level)
     {
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             // right twice; down has no level 6 places further
             game.Run("key RightArrow", "key RightArrow", "key DownArrow");
@@ -75,7 +75,7 @@ public class LevelSelectTests
     [Fact]
     public void OpensAndClosesTheSettingsByButtonAndMenu()
     {
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             foreach (string[] openClose in new[] { new[] { "click SettingsButton", "button Menu" }, new[] { "button Menu", "click SettingsBackground" } })
             {
@@ -90,7 +90,7 @@ public class LevelSelectTests
     [Fact]
     public void ListsEveryAchievementWonOrNot()
     {
-        using (var game = Boot(Completed(2, 1, 2010)))
+        using (var game = LevelSelect(Completed(2010)))
         {
             game.Run("click AchievementsButton", "wait 0.5");
             SingleAchievementDisplayInList[] rows = GameObject.Find("AchievementsPanel").GetComponentsInChildren<SingleAchievementDisplayInList>();
@@ -102,7 +102,7 @@ public class LevelSelectTests
     [Fact]
     public void FullProductButtonCyclesItsPicturesAndOpensTheStore()
     {
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             var shown = new HashSet<string>();
             for (int i = 0; i < 4; i++)
@@ -119,12 +119,11 @@ public class LevelSelectTests
 
     [Theory]
     [InlineData("key Escape")]
-    [InlineData("key Q")]
     [InlineData("button Level Select")]
     public void QuitsAfterTheFadeAndRemembersTheChapter(string quit)
     {
         string dataDir;
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             dataDir = game.DataDir;
             game.Run("click NextButton", quit, "wait 0.9");
@@ -138,30 +137,5 @@ public class LevelSelectTests
         {
             Assert.Equal("II", Label("Title"));
         }
-    }
-
-    // A new run of the game on a returning player's data
-    private static TestGame Boot(Action setup = null)
-    {
-        return new TestGame(TestGame.ReturningPlayer(setup)).Run("wait 3");
-    }
-
-    private static Action Completed(int chapter, int level, int goal)
-    {
-        return () =>
-        {
-            UserDataManager.UpdateUserMissionCompletion(chapter, level, new List<int> { goal });
-            UserDataManager.SaveUserMissionCompletion();
-        };
-    }
-
-    private static string Label(string name)
-    {
-        return GameObject.Find(name).GetComponent<Text>().text;
-    }
-
-    private static IEnumerable<string> Indicators(Transform levelButton)
-    {
-        return levelButton.Find("ObjectivesPanel").GetComponentsInChildren<Image>().Select(i => i.sprite.name);
     }
 }

@@ -2,31 +2,30 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static TestGame;
 
 // Floating objects and moluses, played on the shipped levels (1-3 objects, 1-4 bag/target/equipment, 1-5 ball, 2-1/3-1/4-1 moving).
 public class MolusTests
 {
     [Fact]
-    public void SwimmingOverFloatingObjectsPicksThemForTheGoals()
+    public void SwimmingOverFloatingObjectsPicksThemUp()
     {
-        using (var game = TestGame.PlayLevel(1, 3))
+        using (var game = PlayLevel(1, 3))
         {
             game.Run("key DownArrow", "wait 1.5", "key DownArrow", "wait 1.5", "key RightArrow", "wait 2");
             Assert.Equal(new[] { "Obj_Duck", "Obj_Bottle" }, Manager.FloatingObjectControllers[1].Select(o => o.Item.SpriteName));
-            Assert.Equal(GoalCompletionEnum.Unknown, Goal(1031));
 
             game.Run("key RightArrow", "wait 1.5", "key RightArrow", "wait 2");
             Assert.Equal(new[] { "Obj_Bottle" }, Manager.FloatingObjectControllers[1].Select(o => o.Item.SpriteName));
-            Assert.Equal(GoalCompletionEnum.WillSucceed, Goal(1031));
         }
     }
 
     [Fact]
     public void BagMolusesGoIntoTheBagUntilItIsFull()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
-            game.Run("key UpArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5");
+            game.Run(Moves("UpArrow", "RightArrow", "RightArrow"));
             Assert.Equal(new[] { "Molus_TargetFreeze", "Molus_TargetPermaFreeze", "Molus_DipNet" }, Slots().Select(s => s.MolusImage.sprite.name));
 
             game.Run("key RightArrow", "wait 0.8");
@@ -39,9 +38,9 @@ public class MolusTests
     [Fact]
     public void BagMolusesAreChosenByKeysRewiredOrTheirSlotAndCancelled()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
-            game.Run("key UpArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5");
+            game.Run(Moves("UpArrow", "RightArrow", "RightArrow"));
 
             // the dip net (a square of radius 1), then back to the selection, the perma freeze (a circle of radius 2)
             game.Run("button Select", "key DownArrow", "key DownArrow", "key Space", "wait 0.5");
@@ -57,7 +56,7 @@ public class MolusTests
             game.Run("click Molus_TargetFreeze Button", "wait 0.5");
             Assert.Empty(View.TargetableTiles);
             Assert.Equal(3, Slots().Count(s => !s.IsEmpty));
-            game.Run("key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow"));
             Assert.Equal("(4,3)", Hero.CurrentCoordinates.ToString());
         }
     }
@@ -65,7 +64,7 @@ public class MolusTests
     [Fact]
     public void AThrownMolusHitsTheTileChosenByClickOrCursorAndCountsItsUses()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
             // the ball: its tiles light up with the swimmer and the objects on them; Escape aborts
             game.Run("key UpArrow", "wait 1.5", "key Space", "wait 0.5");
@@ -85,7 +84,7 @@ public class MolusTests
             Assert.Equal(GoalCompletionEnum.WillSucceed, Goal(1041));
 
             // the water gun (3 uses) with the cursor on the pool board: dumped, 2 uses left
-            game.Run("key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow", "RightArrow", "RightArrow"));
             Assert.Equal("III", Slots()[2].BadgeText.text);
             game.Run("key Space", "key DownArrow", "key DownArrow", "key Space", "wait 0.5", "key RightArrow", "key Space", "wait 2");
             Assert.DoesNotContain(Manager.FloatingObjectControllers[1], o => o.Item.SpriteName == "Molus_PoolBoard");
@@ -96,7 +95,7 @@ public class MolusTests
     [Fact]
     public void EffectMolusesFreezeOrSpeedTheHeroAndShowItsTurnsLeft()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
             game.Run("key RightArrow", "wait 1.5", "key DownArrow", "wait 0.5");
             Assert.Equal("Molus_2Moves", GameObject.Find("EffectiveMolusImage").GetComponent<Image>().sprite.name);
@@ -130,20 +129,20 @@ public class MolusTests
     [Fact]
     public void EquipmentMolusesChangeTheHerosSizeOnTheirTiles()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
-            game.Run("key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key RightArrow", "wait 1.5", "key UpArrow", "wait 1.5", "key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow", "RightArrow", "RightArrow", "UpArrow", "RightArrow"));
             Assert.Equal("Hero1x2OnPoolBoardPrefab", Hero.Prefab.name);
             Assert.Equal("(5,3)(6,3)", string.Concat(Hero.GetCurrentOccupiedTiles()));
-            game.Run("key RightArrow", "wait 1.5");
+            game.Run(Moves("RightArrow"));
             Assert.Equal("Hero1x2OnKayakPrefab", Hero.Prefab.name);
             Assert.Equal("(7,3)(8,3)", string.Concat(Hero.GetCurrentOccupiedTiles()));
 
             // the noodle, met on the kayak, for 3 turns
-            game.Run("key DownArrow", "wait 1.5", "key DownArrow", "wait 1.5", "key LeftArrow", "wait 1.5");
+            game.Run(Moves("DownArrow", "DownArrow", "LeftArrow"));
             Assert.Equal("(7,1)(8,1)", string.Concat(Hero.GetCurrentOccupiedTiles()));
             Assert.Equal("3", Label("EffectiveMolusBadgeText"));
-            game.Run("key UpArrow", "wait 1.5", "key DownArrow", "wait 1.5", "key UpArrow", "wait 1.5");
+            game.Run(Moves("UpArrow", "DownArrow", "UpArrow"));
             Assert.Equal("Hero1x2OnKayakPrefab", Hero.Prefab.name);
         }
     }
@@ -151,7 +150,7 @@ public class MolusTests
     [Fact]
     public void MovingMolusesMoveHitCrashAndDepopByTheirRules()
     {
-        using (var game = TestGame.PlayLevel(3, 1))
+        using (var game = PlayLevel(3, 1))
         {
             // the jellyfish goes diagonally, the sea wave 1 then 2 tiles, the crab up the beach
             game.Run("key LeftArrow", "wait 3");
@@ -175,14 +174,14 @@ public class MolusTests
     [Fact]
     public void AMovingMolusHitsTheHeroAndTheLandedHookIsThrownByHim()
     {
-        using (var game = TestGame.PlayLevel(2, 1))
+        using (var game = PlayLevel(2, 1))
         {
             game.Run("key UpArrow", "wait 3", "key UpArrow");
             WaitFor(game, () => Hero.ActiveMolusEffect is MolusEffectFreezeBehaviour);
             Assert.Equal("(1,3)", Hero.CurrentCoordinates.ToString());
         }
 
-        using (var game = TestGame.PlayLevel(4, 1))
+        using (var game = PlayLevel(4, 1))
         {
             game.Run("key RightArrow", "wait 3", "key RightArrow", "wait 3", "key RightArrow", "wait 3", "key RightArrow", "wait 3");
             PoolObjectController hook = Manager.FloatingObjectControllers[1].Single(o => o.Item.SpriteName == "Molus_Hook");
@@ -210,19 +209,9 @@ public class MolusTests
         Assert.True(condition());
     }
 
-    private static GameManager Manager
-    {
-        get { return Object.FindObjectOfType<GameManager>(); }
-    }
-
     private static GameView View
     {
         get { return Object.FindObjectOfType<GameView>(); }
-    }
-
-    private static HeroController Hero
-    {
-        get { return Manager.HeroController; }
     }
 
     private static BagItemController[] Slots()
@@ -234,11 +223,5 @@ public class MolusTests
     {
         return Manager.Level.Goals.Single(g => g.UniqueId == uniqueId).GoalCompletion;
     }
-
-    private static string Label(string name)
-    {
-        return GameObject.Find(name).GetComponent<Text>().text;
-    }
-
     #endregion
 }

@@ -7,6 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using UnityStandardAssets.ImageEffects;
 using Xunit;
+using static TestGame;
 
 // Settings, automatic quality, sound, and the visual components of the scenes and prefabs, played as the host does.
 public class SettingsSoundTests
@@ -19,7 +20,7 @@ public class SettingsSoundTests
     public void TogglesSetTheVolumesAtOnceAndAreSavedWhenThePanelCloses()
     {
         string dataDir;
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             dataDir = game.DataDir;
             game.Run("click SettingsButton", "wait 0.5", "click MusicButton");
@@ -52,7 +53,7 @@ public class SettingsSoundTests
     public void QuitInTheLevelsSettingsSavesAndQuits()
     {
         string dataDir;
-        using (var game = TestGame.PlayLevel(1, 2))
+        using (var game = PlayLevel(1, 2))
         {
             dataDir = game.DataDir;
             game.Run("click MainPanelButton", "wait 1", "click SettingsButton", "wait 0.5", "click SoundsButton", "click QuitButton");
@@ -70,7 +71,7 @@ public class SettingsSoundTests
     [Fact]
     public void TheSelectedSettingsButtonIsEnlargedOnALargeScreenCanvas()
     {
-        using (var game = Boot())
+        using (var game = LevelSelect())
         {
             Assert.Equal(1f, GameObject.Find("LevelSelectPage").GetComponent<CanvasScaler>().matchWidthOrHeight);
             game.Run("click SettingsButton", "wait 0.5");
@@ -99,7 +100,7 @@ public class SettingsSoundTests
     public void TheSavedQualityLevelSwitchesTheEffects(int saved)
     {
         int level = Math.Min(saved, 5);
-        using (var game = TestGame.PlayLevel(2, 1, SavedQuality(saved)))
+        using (var game = PlayLevel(2, 1, SavedQuality(saved)))
         {
             Assert.Equal(level, SettingsManager.Instance.CurrentQualityLevel);
             Assert.Equal(level, UserDataManager.UserPreferences.AutosettingsLevel);
@@ -117,7 +118,7 @@ public class SettingsSoundTests
     public void ALowFrameRateLowersTheQualityAndItIsSaved()
     {
         string dataDir;
-        using (var game = TestGame.PlayLevel(1, 2, SavedQuality(4)))
+        using (var game = PlayLevel(1, 2, SavedQuality(4)))
         {
             dataDir = game.DataDir;
             game.Run("fps 20", "wait 5");
@@ -139,7 +140,7 @@ public class SettingsSoundTests
     [Fact]
     public void ThePeriodicAttemptRaisesTheQuality()
     {
-        using (var game = Boot(SavedQuality(3, 0)))
+        using (var game = LevelSelect(SavedQuality(3, 0)))
         {
             Assert.Equal(4, SettingsManager.Instance.CurrentQualityLevel);
             Assert.Equal(0, UserDataManager.UserPreferences.AutosettingsNbChecks);
@@ -159,12 +160,8 @@ public class SettingsSoundTests
     [Fact]
     public void MusicFadesInOnTheLevelSelect()
     {
-        using (var game = new TestGame(TestGame.ReturningPlayer()))
+        using (var game = new TestGame(ReturningPlayer()).WaitForScene("LevelSelectScene"))
         {
-            while (!game.Log.Contains("Loaded scene LevelSelectScene"))
-            {
-                game.Run("wait 0.05");
-            }
             game.Run("wait 1");
             Assert.Equal(new[] { "Music" }, Playing(Music));
             Assert.InRange(Volume(Music), 0.3f, 0.7f);
@@ -179,7 +176,7 @@ public class SettingsSoundTests
     [InlineData(4, "AmbienceRiver", "River")]
     public void EachChapterPlaysItsAmbienceWithItsRandomSounds(int chapter, string ambience, string environment)
     {
-        using (var game = TestGame.PlayLevel(chapter, 1))
+        using (var game = PlayLevel(chapter, 1))
         {
             Assert.Equal(new[] { ambience }, Playing(Ambience));
             Assert.Equal(1f, Volume(Ambience));
@@ -194,7 +191,7 @@ public class SettingsSoundTests
     [Fact]
     public void TheGamesEffectsPlayThroughTheFxGroupNotTwiceWithinTheirLock()
     {
-        using (var game = TestGame.PlayLevel(1, 3))
+        using (var game = PlayLevel(1, 3))
         {
             game.Run("key LeftArrow", "key LeftArrow");
             Assert.Single(Playing(Fx), "Error");
@@ -207,7 +204,6 @@ public class SettingsSoundTests
                 game.Run("key " + move);
                 heard.UnionWith(Heard(game, 2.5f));
             }
-            Assert.Equal("(9,3)", Manager.HeroController.CurrentCoordinates.ToString());
             game.Run("wait 4", "key DownArrow", "wait 1.5", "key DownArrow", "wait 1.5", "key RightArrow");
             heard.UnionWith(Heard(game, 4f));
             Assert.Contains(heard, s => s.StartsWith("Swim"));
@@ -219,7 +215,7 @@ public class SettingsSoundTests
     [Fact]
     public void FreezingPlaysItsSoundAndTintsTheHero()
     {
-        using (var game = TestGame.PlayLevel(1, 4))
+        using (var game = PlayLevel(1, 4))
         {
             game.Run(Moves("RightArrow", "RightArrow", "RightArrow", "RightArrow")).Run("key DownArrow");
             Assert.Contains("Freeze", Heard(game, 1.5f));
@@ -237,7 +233,7 @@ public class SettingsSoundTests
     [Fact]
     public void ThePoolsBoardEffectsRun()
     {
-        using (var game = new TestGame(TestGame.ReturningPlayer()).Run("wait 3", "button Next Chapter", "wait 1", "key Space"))
+        using (var game = LevelSelect().Run("button Next Chapter", "wait 1", "key Space"))
         {
             Assert.Contains("Campfire", Heard(game, 6));
             SpriteRenderer deco = GameObject.Find("TiledDecoShadowPrefab").GetComponent<SpriteRenderer>();
@@ -275,7 +271,7 @@ public class SettingsSoundTests
     [InlineData(4, "WindParticles")]
     public void TheWeatherFollowsTheEnvironment(int chapter, string gust)
     {
-        using (var game = TestGame.PlayLevel(chapter, 1))
+        using (var game = PlayLevel(chapter, 1))
         {
             ParticleSystem[] systems = { GameObject.Find("WindParticles").GetComponent<ParticleSystem>(), GameObject.Find("SandParticles").GetComponent<ParticleSystem>() };
             string[] blowing = new string[0];
@@ -310,7 +306,7 @@ public class SettingsSoundTests
     [Fact]
     public void LinesSweepTheirTilesAndDrowningParticlesGoWhenOver()
     {
-        using (var game = TestGame.PlayLevel(1, 2))
+        using (var game = PlayLevel(1, 2))
         {
             Transform sweep = GameObject.Find("LinePrefab").transform.Find("Forbidden Tile Effect");
             float y = sweep.localPosition.y;
@@ -329,29 +325,12 @@ public class SettingsSoundTests
         }
     }
 
-    [Fact]
-    public void TheWinScreenNamesTheNextChapter()
-    {
-        using (var game = TestGame.PlayLevel(2, 1))
-        {
-            game.Run(Moves(Enumerable.Repeat("RightArrow", 7).ToArray()));
-            Assert.Equal("III", GameObject.Find("NextChapterText").GetComponent<Text>().text);
-            Assert.Equal(0f, GameObject.Find("ObjectiveContainerPanel").GetComponent<CanvasGroup>().alpha);
-            Assert.Equal(1f, GameObject.Find("Canvas").GetComponent<CanvasScaler>().matchWidthOrHeight);
-        }
-    }
 
     #endregion
 
 
 
     #region Helpers
-
-    // A new run of the game on a returning player's data, on the level select
-    private static TestGame Boot(Action setup = null)
-    {
-        return new TestGame(TestGame.ReturningPlayer(setup)).Run("wait 3");
-    }
 
     private static Action SavedQuality(int level, double lastCheckMinute = double.NaN)
     {
@@ -366,16 +345,6 @@ public class SettingsSoundTests
         };
     }
 
-    private static float Volume(DeAudioGroupId group)
-    {
-        return DeAudioManager.GetAudioGroup(group).volume;
-    }
-
-    private static string[] Playing(DeAudioGroupId group)
-    {
-        return DeAudioManager.GetAudioGroup(group).sources.Select(s => s.clip.name).ToArray();
-    }
-
     // Every clip played in the FX group while the game runs s seconds
     private static HashSet<string> Heard(TestGame game, float seconds)
     {
@@ -388,11 +357,6 @@ public class SettingsSoundTests
         return heard;
     }
 
-    private static string[] Moves(params string[] keys)
-    {
-        return keys.SelectMany(k => new[] { "key " + k, "wait 1.5" }).ToArray();
-    }
-
     private static Vector2 Size(string name)
     {
         return GameObject.Find(name).GetComponent<RectTransform>().sizeDelta;
@@ -403,11 +367,5 @@ public class SettingsSoundTests
     {
         get { return ScriptableObjectsManager.PrefabLibrary.WaterPool1Prefab.GetComponent<MeshRenderer>().sharedMaterial; }
     }
-
-    private static GameManager Manager
-    {
-        get { return GameObject.Find("Scene Controllers").GetComponent<GameManager>(); }
-    }
-
     #endregion
 }

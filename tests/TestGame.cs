@@ -4,7 +4,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
+using DG.DeAudio;
 using UnityEngine;
+using UnityEngine.UI;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -52,10 +54,29 @@ internal sealed class TestGame : IDisposable
         }
     }
 
+    // A new run of the game on a returning player's data (more saved progress by setup), on the level select
+    public static TestGame LevelSelect(Action setup = null)
+    {
+        return new TestGame(ReturningPlayer(setup)).Run("wait 3");
+    }
+
+    // Saved goals by their ids (1020: a goal of level 1-2)
+    public static Action Completed(params int[] goals)
+    {
+        return () =>
+        {
+            foreach (int goal in goals)
+            {
+                UserDataManager.UpdateUserMissionCompletion(goal / 1000, goal / 10 % 100, new List<int> { goal });
+            }
+            UserDataManager.SaveUserMissionCompletion();
+        };
+    }
+
     // A returning player (with more saved progress by setup) plays a level from the level select, until the player's turn
     public static TestGame PlayLevel(int chapter, int level, Action setup = null)
     {
-        var game = new TestGame(ReturningPlayer(setup)).Run("wait 3");
+        var game = LevelSelect(setup);
         for (int i = 1; i < chapter; i++)
         {
             game.Run("button Next Chapter", "wait 1");
@@ -65,6 +86,52 @@ internal sealed class TestGame : IDisposable
             game.Run("key RightArrow");
         }
         return game.Run("key Space", "wait 6");
+    }
+
+    public TestGame WaitForScene(string scene)
+    {
+        while (!Log.Contains("Loaded scene " + scene))
+        {
+            Run("wait 0.05");
+        }
+        return this;
+    }
+
+    // Each key, then the time its move takes
+    public static string[] Moves(params string[] keys)
+    {
+        return keys.SelectMany(k => new[] { "key " + k, "wait 1.5" }).ToArray();
+    }
+
+    public static GameManager Manager
+    {
+        get { return GameObject.Find("Scene Controllers").GetComponent<GameManager>(); }
+    }
+
+    public static HeroController Hero
+    {
+        get { return Manager.HeroController; }
+    }
+
+    public static string Label(string name)
+    {
+        return GameObject.Find(name).GetComponent<Text>().text;
+    }
+
+    // The sprites of the images under t (goal indicators)
+    public static string[] Sprites(Transform t)
+    {
+        return t.GetComponentsInChildren<Image>().Select(i => i.sprite.name).ToArray();
+    }
+
+    public static float Volume(DeAudioGroupId group)
+    {
+        return DeAudioManager.GetAudioGroup(group).volume;
+    }
+
+    public static string[] Playing(DeAudioGroupId group)
+    {
+        return DeAudioManager.GetAudioGroup(group).sources.Select(s => s.clip.name).ToArray();
     }
 
     // Each test runs the game as a new process would: its static fields are put back as they were before the first boot

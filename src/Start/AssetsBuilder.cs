@@ -8,8 +8,6 @@ public static class AssetsBuilder
     private static SettingsSO _settings;
     private static PrefabLibrarySO _prefabLibrary;
     private static EffectsSO _effects;
-    private static BadgesSO _badges;
-    private static DemoLevelsSO _demoLevels;
 
     #endregion
 
@@ -70,38 +68,13 @@ public static class AssetsBuilder
         }
     }
 
-    public static BadgesSO Badges
-    {
-        get
-        {
-            if (_badges == null)
-            {
-                _badges = Create<BadgesSO>("Badges");
-            }
-            return _badges;
-        }
-    }
-
-    public static DemoLevelsSO DemoLevels
-    {
-        get
-        {
-            if (_demoLevels == null)
-            {
-                _demoLevels = Create<DemoLevelsSO>("DemoLevels");
-                _demoLevels.DemoLevels = new DemoLevel[0];
-            }
-            return _demoLevels;
-        }
-    }
-
     #endregion
 
 
 
     #region Helpers
 
-    private static T Create<T>(string name) where T : ScriptableObject
+    public static T Create<T>(string name) where T : ScriptableObject
     {
         T asset = ScriptableObject.CreateInstance<T>();
         asset.name = name;

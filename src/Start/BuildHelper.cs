@@ -49,11 +49,9 @@ public static class BuildHelper
         return spriteRenderer;
     }
 
-    public static Text TextChild(GameObject parent, string name, string text = "")
+    public static Text TextChild(GameObject parent, string name)
     {
-        Text label = UIChild(parent, name).AddComponent<Text>();
-        label.text = text;
-        return label;
+        return UIChild(parent, name).AddComponent<Text>();
     }
 
     public static Image ImageChild(GameObject parent, string name, string spriteName = null)
@@ -69,6 +67,14 @@ public static class BuildHelper
         Button button = ImageChild(parent, name).gameObject.AddComponent<Button>();
         button.onClick.AddPersistentListener(target, methodName);
         return button;
+    }
+
+    // The clear full-screen button behind a panel, that closes it
+    public static GameObject BackgroundChild(GameObject parent, string name, Object target, string methodName)
+    {
+        Button button = ButtonChild(parent, name, target, methodName);
+        button.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
+        return button.gameObject;
     }
 
     #endregion
@@ -92,7 +98,7 @@ public static class BuildHelper
 
 
 
-    #region Prefabs of both scenes
+    #region Shared prefabs
 
     private static GameObject _inputManagerPrefab, _objectiveIndicatorPrefab;
 
@@ -162,15 +168,14 @@ public static class BuildHelper
 
 
 
-    // The main camera of every scene: orthographic, with the vignette and the (off) blur that the settings and panels switch
-    public static Camera MainCamera()
+    // The main camera of every scene, with the vignette and the (off) blur that the settings and panels switch
+    public static GameObject MainCamera()
     {
         GameObject mainCamera = new GameObject("Main Camera");
         mainCamera.tag = "MainCamera";
-        Camera camera = mainCamera.AddComponent<Camera>();
-        camera.orthographic = true;
+        mainCamera.AddComponent<Camera>();
         mainCamera.AddComponent<Vignette>();
         mainCamera.AddComponent<UnityStandardAssets.ImageEffects.BlurOptimized>().enabled = false;
-        return camera;
+        return mainCamera;
     }
 }

@@ -32,9 +32,8 @@ public static class GameSceneBuilder
         controllers.AddComponent<CycleThroughPortals>();
         gameManager.GlobalControllers = globalControllers;
         navigation.GamePage = page;
-        navigation.MainPanel = page.MainPanel;
 
-        BuildHelper.MainCamera().gameObject.AddComponent<CameraFollowing>();
+        BuildHelper.MainCamera().AddComponent<CameraFollowing>();
         new GameObject("EventSystem").AddComponent<EventSystem>();
 
         // The board: layers in a zone shaken at the world's origin; the check-point clones stay inert
@@ -130,7 +129,7 @@ public static class GameSceneBuilder
     {
         GameObject panel = Group(canvas, "EffectiveMolusOnHeroPanel");
         EffectiveMolusPanelController controller = panel.AddComponent<EffectiveMolusPanelController>();
-        controller.BackgroundImageTransform = BuildHelper.ImageChild(panel, "EffectiveMolusBackground").transform;
+        controller.BackgroundImageTransform = BuildHelper.UIChild(panel, "EffectiveMolusBackground").transform;
         controller.EffectiveMolusOnHeroImage = BuildHelper.ImageChild(panel, "EffectiveMolusImage");
         controller.BadgePanel = Group(panel, "EffectiveMolusBadge");
         controller.BadgeText = BuildHelper.TextChild(controller.BadgePanel, "EffectiveMolusBadgeText");
@@ -149,11 +148,10 @@ public static class GameSceneBuilder
         page.ObjectivesPanel = Group(canvas, "ObjectivesPanel");
         ObjectivesPanel objectives = page.ObjectivesPanel.AddComponent<ObjectivesPanel>();
         objectives.BackgroundButton = Background(page.ObjectivesPanel, "ObjectivesBackground", page, "ObjectivesButtonHandler");
-        objectives.SubPanel = BuildHelper.UIChild(page.ObjectivesPanel, "ObjectivesSubPanel").transform;
-        objectives.LevelNumberText = BuildHelper.TextChild(objectives.SubPanel.gameObject, "ObjectivesLevelNumberText");
-        objectives.SwimOutCompletionImage = BuildHelper.ImageChild(objectives.SubPanel.gameObject, "SwimOutCompletionImage", "SwimOutUnknown");
+        objectives.LevelNumberText = BuildHelper.TextChild(page.ObjectivesPanel, "ObjectivesLevelNumberText");
+        objectives.SwimOutCompletionImage = BuildHelper.ImageChild(page.ObjectivesPanel, "SwimOutCompletionImage", "SwimOutUnknown");
         objectives.SwimOutCompletedSprite = BuildHelper.Blank("SwimOutCompleted");
-        objectives.GoalsPanel = BuildHelper.UIChild(objectives.SubPanel.gameObject, "GoalsPanel").transform;
+        objectives.GoalsPanel = BuildHelper.UIChild(page.ObjectivesPanel, "GoalsPanel").transform;
         // A row per goal besides swimming out: two at most in the shipped levels
         BuildGoalRow(objectives.GoalsPanel.gameObject);
         BuildGoalRow(objectives.GoalsPanel.gameObject);
@@ -214,7 +212,7 @@ public static class GameSceneBuilder
     {
         GameObject panel = Group(overCanvas, "RatingPanel");
         RatingPanel rating = panel.AddComponent<RatingPanel>();
-        rating.BackgroundButton = BuildHelper.ButtonChild(panel, "RatingBackground", rating, "Hide").gameObject;
+        rating.BackgroundButton = BuildHelper.BackgroundChild(panel, "RatingBackground", rating, "Hide");
         BuildHelper.ButtonChild(panel, "RateYesButton", page, "OnRateYesButtonClick");
         BuildHelper.ButtonChild(panel, "RateNoButton", rating, "Hide");
         panel.SetActive(false);
@@ -235,13 +233,12 @@ public static class GameSceneBuilder
         return panel;
     }
 
-    // The transparent full-screen button behind a panel (hidden until the panel opens)
+    // The background button of a panel, hidden until the panel opens
     private static GameObject Background(GameObject parent, string name, Object target, string methodName)
     {
-        Button button = BuildHelper.ButtonChild(parent, name, target, methodName);
-        button.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-        button.gameObject.SetActive(false);
-        return button.gameObject;
+        GameObject button = BuildHelper.BackgroundChild(parent, name, target, methodName);
+        button.SetActive(false);
+        return button;
     }
 
     private static void BuildPrefabs()
@@ -249,10 +246,9 @@ public static class GameSceneBuilder
         // A bag slot: its turning background, the molus picture and the uses badge
         _bagSlotPrefab = EngineHost.NewPrefab("BagSlot");
         _bagSlotPrefab.AddComponent<RectTransform>();
-        _bagSlotPrefab.AddComponent<Image>().sprite = BuildHelper.Blank("BagSlot");
         _bagSlotPrefab.AddComponent<Button>();
         BagItemController slot = _bagSlotPrefab.AddComponent<BagItemController>();
-        slot.BackgroundImageTransform = BuildHelper.ImageChild(_bagSlotPrefab, "SlotBackground").transform;
+        slot.BackgroundImageTransform = BuildHelper.UIChild(_bagSlotPrefab, "SlotBackground").transform;
         slot.MolusImage = BuildHelper.UIChild(_bagSlotPrefab, "MolusImage").AddComponent<Image>();
         slot.BadgePanel = BuildHelper.UIChild(_bagSlotPrefab, "SlotBadge");
         slot.BadgePanel.AddComponent<CanvasGroup>().alpha = 0f;

@@ -8,7 +8,6 @@ public static class LevelPrefabsBuilder
     {
         // Ground & water
         library.GroundPrefab = SpritePrefab("GroundPrefab");
-        library.UndergroundPrefab = SpritePrefab("UndergroundPrefab");
         library.WaterPool1Prefab = Water("WaterPool1Prefab");
         library.WaterPool2Prefab = Water("WaterPool2Prefab");
         library.WaterRiverPrefab = Water("WaterRiverPrefab");
@@ -25,22 +24,15 @@ public static class LevelPrefabsBuilder
         forbidden.PositionYCurve = new AnimationCurve(new Keyframe(0f, -1f), new Keyframe(1f, 1f), new Keyframe(2f, -1f)) { postWrapMode = WrapMode.Loop };
         library.CornerPrefab = SpritePrefab("CornerPrefab");
 
-        // Decos (those of a pool pop in and out with it): with a drop shadow, swaying in the wind (softly: slower), a shadow on
-        // the water (tinted by the chapter), fires
+        // Decos (those of a pool pop in and out with it): with a drop shadow, swaying in the wind (softly: slower), fires
         Material wind = new Material(Shader.Find("Sprites/Wind")) { name = "Wind" };
         Material sprites = new Material(Shader.Find("Sprites/Default")) { name = "Sprites" };
         library.TiledDecoPrefab = Deco("TiledDecoPrefab");
         library.TiledDecoShadowPrefab = Deco("TiledDecoShadowPrefab");
         library.TiledDecoShadowPrefab.AddComponent<SpriteShadow>();
-        library.TiledDecoWindPrefab = Wind(Deco("TiledDecoWindPrefab"), wind, sprites, 5f);
         library.TiledDecoSoftWindPrefab = Wind(Deco("TiledDecoSoftWindPrefab"), wind, sprites, 2f);
-        library.TiledShadowOnWaterPrefab = Deco("TiledShadowOnWaterPrefab");
-        library.TiledShadowOnWaterPrefab.GetComponent<SpriteRenderer>().sharedMaterial = AssetsBuilder.Effects.ShadowOnWaterMaterial;
         library.FreeDecoPrefab = Deco("FreeDecoPrefab");
-        library.FreeDecoShadowPrefab = Deco("FreeDecoShadowPrefab");
-        library.FreeDecoShadowPrefab.AddComponent<SpriteShadow>();
         library.FreeDecoWindPrefab = Wind(Deco("FreeDecoWindPrefab"), wind, sprites, 5f);
-        library.FreeDecoSoftWindPrefab = Wind(Deco("FreeDecoSoftWindPrefab"), wind, sprites, 2f);
         library.CampfirePrefab = Fire("CampfirePrefab");
         library.BBQPrefab = Fire("BBQPrefab");
 
@@ -49,13 +41,10 @@ public static class LevelPrefabsBuilder
         library.Hero1x2OnKayakPrefab = Hero("Hero1x2OnKayakPrefab", 1, 2);
         library.Hero2x1OnPoolNoodlePrefab = Hero("Hero2x1OnPoolNoodlePrefab", 2, 1);
         library.HeroPrefab = Hero("HeroPrefab", 1, 1);
-        // an equipped hero may meet a size molus too
-        foreach (GameObject hero in new[] { library.HeroPrefab, library.Hero1x2OnPoolBoardPrefab, library.Hero1x2OnKayakPrefab, library.Hero2x1OnPoolNoodlePrefab })
+        // the noodle (the one size molus) may be met by an equipped hero too
+        foreach (GameObject hero in new[] { library.HeroPrefab, library.Hero1x2OnPoolBoardPrefab, library.Hero1x2OnKayakPrefab })
         {
-            MolusEffectHeroVisualBehaviour heroVisual = hero.GetComponent<MolusEffectHeroVisualBehaviour>();
-            heroVisual.OnPoolBoardPrefab = library.Hero1x2OnPoolBoardPrefab;
-            heroVisual.OnKayakPrefab = library.Hero1x2OnKayakPrefab;
-            heroVisual.PoolNoodlePrefab = library.Hero2x1OnPoolNoodlePrefab;
+            hero.GetComponent<MolusEffectHeroVisualBehaviour>().PoolNoodlePrefab = library.Hero2x1OnPoolNoodlePrefab;
         }
 
         // Particles, shades, trails, tutorials
@@ -112,11 +101,10 @@ public static class LevelPrefabsBuilder
         return deco;
     }
 
-    // A fire (its sound when it appears), its particles, and its flames swaying on top of it
+    // A fire (its sound when it appears) and its flames swaying on top of it
     private static GameObject Fire(string name)
     {
         GameObject prefab = Deco(name);
-        BuildHelper.Add<ParticleSystem>(prefab, "Fire");
         GameObject flames = BuildHelper.SpriteChild(prefab, "Flames", name + "_Flames").gameObject;
         flames.AddComponent<SetSpriteOnTopOfParent>();
         flames.AddComponent<AutoRotateController>().IsOscillating = true;

@@ -36,7 +36,7 @@ public static class LevelSelectSceneBuilder
         page.ObjectivesCounterText = BuildHelper.TextChild(page.ObjectivesCounterPanel, "ObjectivesCounterText");
 
         // Menu buttons
-        page.AchievementsButton = BuildHelper.ButtonChild(pageObject, "AchievementsButton", page, "AchievementsButtonClickHandler").gameObject;
+        BuildHelper.ButtonChild(pageObject, "AchievementsButton", page, "AchievementsButtonClickHandler");
         BuildHelper.ButtonChild(pageObject, "SettingsButton", page, "SettingsButtonClickHandler");
         page.FullProductPageButton = BuildHelper.ButtonChild(pageObject, "FullProductPageButton", page, "OnFullProductPageButtonClicked").gameObject;
         FullProductButtonController fullProduct = page.FullProductPageButton.AddComponent<FullProductButtonController>();
@@ -64,7 +64,7 @@ public static class LevelSelectSceneBuilder
         panel.SetActive(false);
         panel.AddComponent<CanvasGroup>();
         AchievementsListPanel list = panel.AddComponent<AchievementsListPanel>();
-        list.BackgroundButton = BuildHelper.ButtonChild(panel, "AchievementsBackground", list, "Hide").gameObject;
+        list.BackgroundButton = BuildHelper.BackgroundChild(panel, "AchievementsBackground", list, "Hide");
         list.AchievementsPanel = BuildHelper.UIChild(panel, "AchievementsPanel");
 
         // One row: its title and its icon (frame 0 not won, frame 1 won)
@@ -95,11 +95,10 @@ public static class LevelSelectSceneBuilder
 
         _levelControlPrefab = EngineHost.NewPrefab("LevelControl");
         LevelButtonController level = _levelControlPrefab.AddComponent<LevelButtonController>();
-        level.Image = BuildHelper.ImageChild(_levelControlPrefab, "Image", "LevelBackground").gameObject;
+        level.Image = BuildHelper.UIChild(_levelControlPrefab, "Image");
         level.NumberText = BuildHelper.TextChild(_levelControlPrefab, "NumberText");
         level.ObjectivesPanel = BuildHelper.UIChild(_levelControlPrefab, "ObjectivesPanel").transform;
         level.ObjectiveFulfilIndicatorPrefab = BuildHelper.ObjectiveIndicatorPrefab();
-        _levelControlPrefab.AddComponent<Image>();
         _levelControlPrefab.AddComponent<Button>().onClick.AddPersistentListener(level, "ClickHandler");
         _levelControlPrefab.AddComponent<CanvasGroup>();
         _levelControlPrefab.AddComponent<Animator>();

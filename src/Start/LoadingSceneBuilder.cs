@@ -13,8 +13,8 @@ public static class LoadingSceneBuilder
         main.SettingsSO = AssetsBuilder.Settings;
         main.PrefabLibrarySO = AssetsBuilder.PrefabLibrary;
         main.EffectsSO = AssetsBuilder.Effects;
-        main.BadgesSO = AssetsBuilder.Badges;
-        main.DemoLevelsSO = AssetsBuilder.DemoLevels;
+        main.BadgesSO = AssetsBuilder.Create<BadgesSO>("Badges");
+        main.DemoLevelsSO = AssetsBuilder.Create<DemoLevelsSO>("DemoLevels");
         globalControllers.AddComponent<TmxController>();
         globalControllers.AddComponent<AchievementsManager>();
         globalControllers.AddComponent<SettingsManager>();
@@ -26,10 +26,8 @@ public static class LoadingSceneBuilder
 
         // Loading page with its progress bar
         GameObject loadingPage = new GameObject("LoadingPage");
-        GameObject progressBar = new GameObject("ProgressBar");
-        progressBar.transform.SetParent(loadingPage.transform, false);
         LoadingPage page = loadingPage.AddComponent<LoadingPage>();
-        page.ProgressBar = progressBar.AddComponent<Slider>();
+        page.ProgressBar = BuildHelper.Add<Slider>(loadingPage, "ProgressBar");
         page.GlobalControllers = globalControllers;
 
         // Main camera, after the page: the vignette reads the effects asset that Main publishes on the page's start

@@ -14,9 +14,7 @@ public static class NPCPrefabsBuilder
         library.NPCBreastStrokePrefab = Swimmer("NPCBreastStrokePrefab", 1, 1);
         library.NPCBackStrokePrefab = Swimmer("NPCBackStrokePrefab", 1, 1);
         library.NPCLiloPrefab = Swimmer("NPCLiloPrefab", 1, 1);
-        library.NPC1x2OnPoolBoardPrefab = Swimmer("NPC1x2OnPoolBoardPrefab", 1, 2);
         library.NPC1x2OnKayakPrefab = Swimmer("NPC1x2OnKayakPrefab", 1, 2);
-        library.NPC2x1OnPoolNoodlePrefab = Swimmer("NPC2x1OnPoolNoodlePrefab", 2, 1);
         library.NPCStaticPrefab = NPC("NPCStaticPrefab", 1, 1);
         // standing in the water, it ripples now and then
         library.NPCStaticPrefab.GetComponent<WaterShadesController>().Autorun = true;

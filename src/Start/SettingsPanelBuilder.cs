@@ -10,7 +10,7 @@ public static class SettingsPanelBuilder
         panel.SetActive(false);
         panel.AddComponent<CanvasGroup>();
         SettingsPanel settings = panel.AddComponent<SettingsPanel>();
-        settings.BackgroundButton = Background(panel, "SettingsBackground", settings);
+        settings.BackgroundButton = BuildHelper.BackgroundChild(panel, "SettingsBackground", settings, "Hide");
         settings.SoundsButton = ToggleChild(panel, "SoundsButton", "SoundsOn", settings, "OnSoundsClicked");
         settings.MusicButton = ToggleChild(panel, "MusicButton", "MusicOn", settings, "OnMusicClicked");
         settings.FullscreenButton = ToggleChild(panel, "FullscreenButton", "FullscreenOn", settings, "OnFullscreenClicked");
@@ -30,21 +30,12 @@ public static class SettingsPanelBuilder
         aboutPanel.SetActive(false);
         aboutPanel.AddComponent<CanvasGroup>();
         AboutPanel about = aboutPanel.AddComponent<AboutPanel>();
-        about.BackgroundButton = Background(aboutPanel, "AboutBackground", about);
-        about.TitleText = BuildHelper.TextChild(aboutPanel, "AboutTitle", "About");
+        about.BackgroundButton = BuildHelper.BackgroundChild(aboutPanel, "AboutBackground", about, "Hide");
         about.VersionText = BuildHelper.TextChild(aboutPanel, "VersionText");
-        about.PublisherLogo = BuildHelper.ImageChild(aboutPanel, "PublisherLogo").gameObject;
-        about.ThanksText = BuildHelper.TextChild(aboutPanel, "ThanksText", "Thanks for playing!").gameObject;
+        about.PublisherLogo = BuildHelper.UIChild(aboutPanel, "PublisherLogo");
+        about.ThanksText = BuildHelper.UIChild(aboutPanel, "ThanksText");
         settings.AboutPanel = aboutPanel;
         return settings;
-    }
-
-    // The full-screen button behind the panel that closes it: clear, darkened when there is no blur
-    private static GameObject Background(GameObject panel, string name, Object target)
-    {
-        Button button = BuildHelper.ButtonChild(panel, name, target, "Hide");
-        button.GetComponent<Image>().color = new Color(0f, 0f, 0f, 0f);
-        return button.gameObject;
     }
 
     // A toggle button (on), its image swapped by the panel and resized back to its layout size

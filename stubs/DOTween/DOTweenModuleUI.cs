@@ -13,10 +13,10 @@ namespace DG.Tweening
         public static Tweener DOFade(this Image target, float endValue, float duration)
             => Tweener.To(target, () => target.color.a, x => { Color c = target.color; c.a = x; target.color = c; }, endValue, duration);
 
-        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
+        public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration)
             => Tweener.To(target, () => target.sizeDelta, x => target.sizeDelta = x, endValue, duration);
 
-        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOAnchorPosY(this RectTransform target, float endValue, float duration)
             => Tweener.To(target, () => target.anchoredPosition.y, y => { Vector2 p = target.anchoredPosition; p.y = y; target.anchoredPosition = p; }, endValue, duration);
     }
 }

@@ -22,25 +22,25 @@ namespace DG.Tweening
         public static Tweener DOOrthoSize(this Camera target, float endValue, float duration)
             => Tweener.To(target, () => target.orthographicSize, x => target.orthographicSize = x, endValue, duration);
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
             => Tweener.To(target, () => target.position, x => target.position = x, endValue, duration);
 
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOMoveY(this Transform target, float endValue, float duration)
             => Tweener.To(target, () => target.position.y, y => { Vector3 p = target.position; p.y = y; target.position = p; }, endValue, duration);
 
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
             => Tweener.To(target, () => target.localPosition, x => target.localPosition = x, endValue, duration);
 
-        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
             => Tweener.To(target, () => target.localPosition.x, x => { Vector3 p = target.localPosition; p.x = x; target.localPosition = p; }, endValue, duration);
 
-        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration, bool snapping = false)
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
             => Tweener.To(target, () => target.localPosition.y, y => { Vector3 p = target.localPosition; p.y = y; target.localPosition = p; }, endValue, duration);
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
             => Rotate(target, () => target.rotation, q => target.rotation = q, endValue, duration);
 
-        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
             => Rotate(target, () => target.localRotation, q => target.localRotation = q, endValue, duration);
 
         // RotateMode.Fast as DOTween: from the current Euler angles, each axis by the shortest route.
@@ -67,8 +67,8 @@ namespace DG.Tweening
             return Tweener.Path(target, () => target.localScale, x => target.localScale = x, offsets, duration);
         }
 
-        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool snapping = false, bool fadeOut = true)
-            => Tweener.Path(target, () => target.localPosition, x => target.localPosition = x, Shake(duration, strength, vibrato, fadeOut), duration);
+        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength)
+            => Tweener.Path(target, () => target.localPosition, x => target.localPosition = x, Shake(duration, strength, 10, true), duration);
 
         public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90, bool fadeOut = true)
             => Tweener.Path(target, () => target.localScale, x => target.localScale = x, Shake(duration, strength, vibrato, fadeOut), duration);
@@ -90,13 +90,13 @@ namespace DG.Tweening
 
         static Vector3[] Offsets(float duration, int vibrato) => new Vector3[Math.Max(2, (int)(vibrato * duration)) + 1];
 
-        public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+        public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration)
             => Tweener.By(target, d => target.position += d, byValue, duration);
 
-        public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
+        public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration)
             => Tweener.By(target, d => target.localPosition += d, byValue, duration);
 
-        public static Tweener DOBlendableRotateBy(this Transform target, Vector3 byValue, float duration, RotateMode mode = RotateMode.Fast)
+        public static Tweener DOBlendableRotateBy(this Transform target, Vector3 byValue, float duration)
             => Tweener.By(target, d => target.rotation = Quaternion.Euler(d) * target.rotation, byValue, duration);
 
         public static Tweener DOBlendableScaleBy(this Transform target, Vector3 byValue, float duration)

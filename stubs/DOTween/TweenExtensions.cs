@@ -25,12 +25,11 @@ namespace DG.Tweening
             return t;
         }
 
-        public static void Restart(this Tween t, bool includeDelay = true, float changeDelayTo = -1)
+        // From the start, its delay included.
+        public static void Restart(this Tween t)
         {
             if (t == null || !t.active) return;
-            if (changeDelayTo >= 0) t.delay = changeDelayTo;
-            t.elapsedDelay = includeDelay ? 0 : t.delay;
-            t.elapsed = 0;
+            t.elapsedDelay = t.elapsed = 0;
             if (t.started && !t.Goto(0)) t.active = false;
             t.playing = true;
         }

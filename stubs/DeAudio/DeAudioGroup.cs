@@ -10,9 +10,6 @@ namespace DG.DeAudio
         internal bool _fadeUnscaled;
         internal FadeBehaviour _fadeEnd;
 
-        internal DeAudioGroup(DeAudioGroupId id) { this.id = id; }
-
-        public DeAudioGroupId id { get; }
         public float volume { get; internal set; } = 1;
         public IReadOnlyList<DeAudioSource> sources => _sources;
     }

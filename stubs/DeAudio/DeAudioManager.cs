@@ -19,7 +19,7 @@ namespace DG.DeAudio
         public static void Init(string resourcePath)
         {
             if (_groups.Count > 0) return;
-            foreach (DeAudioGroupId id in Enum.GetValues(typeof(DeAudioGroupId))) _groups[id] = new DeAudioGroup(id);
+            foreach (DeAudioGroupId id in Enum.GetValues(typeof(DeAudioGroupId))) _groups[id] = new DeAudioGroup();
         }
 
         // For the host: the group's volume and sources (null before Init).
@@ -37,7 +37,7 @@ namespace DG.DeAudio
         {
             DeAudioGroup group = GetAudioGroup(clipData.groupId);
             if (group == null || clipData.clip == null) return;
-            group._sources.Add(new DeAudioSource { clip = clipData.clip, volume = volume, pitch = pitch, loop = loop, time = fromTime });
+            group._sources.Add(new DeAudioSource { clip = clipData.clip, pitch = pitch, loop = loop, time = fromTime });
         }
 
         public static void Resume(DeAudioGroupId groupId)

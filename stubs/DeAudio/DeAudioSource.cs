@@ -6,7 +6,6 @@ namespace DG.DeAudio
     public class DeAudioSource
     {
         public AudioClip clip { get; internal set; }
-        public float volume { get; internal set; }
         public float pitch { get; internal set; }
         public bool loop { get; internal set; }
         public bool isPaused { get; internal set; }

@@ -18,13 +18,11 @@ namespace Rewired
         // No joystick is connected.
         public sealed class ControllerHelper
         {
-            readonly List<Joystick> _joysticks = new List<Joystick>();
-
             internal ControllerHelper() { }
 
-            public IList<Joystick> Joysticks => _joysticks.AsReadOnly();
+            public IList<Joystick> Joysticks { get; } = new Joystick[0];
 
-            public int joystickCount => _joysticks.Count;
+            public int joystickCount => Joysticks.Count;
         }
     }
 }

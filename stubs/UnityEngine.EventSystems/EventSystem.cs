@@ -11,15 +11,8 @@ namespace UnityEngine.EventSystems
 
         private GameObject _currentSelected;
 
-        // The first enabled event system, as in Unity.
-        public static EventSystem current
-        {
-            get
-            {
-                Enabled.RemoveAll(e => e == null);
-                return Enabled.Count > 0 ? Enabled[0] : null;
-            }
-        }
+        // The first enabled event system, as in Unity (a destroyed one got OnDisable).
+        public static EventSystem current => Enabled.Count > 0 ? Enabled[0] : null;
 
         public GameObject currentSelectedGameObject => _currentSelected;
 
@@ -29,7 +22,7 @@ namespace UnityEngine.EventSystems
         public bool IsPointerOverGameObject() => false;
         public bool IsPointerOverGameObject(int pointerId) => false;
 
-        protected virtual void OnEnable() { if (!Enabled.Contains(this)) Enabled.Add(this); }
-        protected virtual void OnDisable() => Enabled.Remove(this);
+        private void OnEnable() => Enabled.Add(this);
+        private void OnDisable() => Enabled.Remove(this);
     }
 }

@@ -1,7 +1,5 @@
-// Stand-in for the Unity engine (UnityEngine.Events): listener delegates of UnityEvents.
+// Stand-in for the Unity engine (UnityEngine.Events): listener delegate of UnityEvents.
 namespace UnityEngine.Events
 {
     public delegate void UnityAction();
-
-    public delegate void UnityAction<T0>(T0 arg0);
 }

@@ -12,9 +12,6 @@ namespace UnityEngine.Events
         // Persistent calls (what Unity's inspector sets): a target object and the name of its method.
         [SerializeField] private List<Object> m_Targets = new List<Object>();
         [SerializeField] private List<string> m_MethodNames = new List<string>();
-        [NonSerialized] private List<Delegate> _listeners;
-
-        protected List<Delegate> Listeners => _listeners ?? (_listeners = new List<Delegate>());
 
         // Stand-in only: what the inspector does in Unity. The method takes no argument or the event's argument.
         public void AddPersistentListener(Object target, string methodName)

@@ -3,6 +3,5 @@ namespace UnityEngine.UI
 {
     public class RawImage : Graphic
     {
-        public Texture texture;
     }
 }

@@ -6,7 +6,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
 
         // Interactable and not in a non-interactable CanvasGroup, as in Unity.
-        public virtual bool IsInteractable()
+        public bool IsInteractable()
         {
             if (!interactable) return false;
             for (Transform t = transform; t != null; t = t.parent)

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine.UI): toggle; changing isOn raises onValueChanged (a click is isOn = !isOn).
-using System;
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
@@ -8,7 +7,7 @@ namespace UnityEngine.UI
     {
         [SerializeField] private bool m_IsOn;
 
-        public ToggleEvent onValueChanged = new ToggleEvent();
+        public UnityEvent<bool> onValueChanged = new UnityEvent<bool>();
 
         public bool isOn
         {
@@ -19,11 +18,6 @@ namespace UnityEngine.UI
                 m_IsOn = value;
                 onValueChanged.Invoke(value);
             }
-        }
-
-        [Serializable]
-        public class ToggleEvent : UnityEvent<bool>
-        {
         }
     }
 }

@@ -16,5 +16,5 @@ namespace UnityEngine
         public static void Quit() => EngineHost.Quit();
     }
 
-    public enum RuntimePlatform { OSXPlayer = 1, WindowsPlayer = 2, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, tvOS = 31 }
+    public enum RuntimePlatform { LinuxPlayer = 13, tvOS = 31 }
 }

@@ -11,6 +11,6 @@ namespace UnityEngine
             set { if (_enabled == value) return; _enabled = value; (this as MonoBehaviour)?.Refresh(); }
         }
 
-        public bool isActiveAndEnabled => _enabled && _go != null && _go.activeInHierarchy && !_go.IsAsset;
+        public bool isActiveAndEnabled => _enabled && _go.Live;
     }
 }

@@ -1,9 +1,8 @@
-// Stand-in for the Unity engine (UnityEngine): box collider (local center and size), hit by Physics.Raycast.
+// Stand-in for the Unity engine (UnityEngine): box collider (local size, centred on its object), hit by Physics.Raycast.
 namespace UnityEngine
 {
-    public sealed class BoxCollider : Collider
+    public sealed class BoxCollider : Component
     {
-        public Vector3 center;
         public Vector3 size = Vector3.one;
     }
 }

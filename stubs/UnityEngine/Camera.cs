@@ -5,13 +5,11 @@ namespace UnityEngine
 {
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float nearClipPlane = 0.3f;
         public DepthTextureMode depthTextureMode;
 
         // The first enabled camera tagged "MainCamera" on an active object.
-        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.CompareTag("MainCamera"));
+        public static Camera main => Object.FindObjectsOfType<Camera>().FirstOrDefault(c => c.isActiveAndEnabled && c.tag == "MainCamera");
 
         public float aspect => (float)Screen.width / Screen.height;
 
@@ -27,6 +25,7 @@ namespace UnityEngine
             return new Vector3((local.x / (orthographicSize * aspect) + 1f) / 2f * Screen.width, (local.y / orthographicSize + 1f) / 2f * Screen.height, local.z);
         }
 
-        public Ray ScreenPointToRay(Vector3 pos) => new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, nearClipPlane)), transform.rotation * Vector3.forward);
+        // From the near clip plane (Unity's default 0.3) along the camera's forward axis.
+        public Ray ScreenPointToRay(Vector3 pos) => new Ray(ScreenToWorldPoint(new Vector3(pos.x, pos.y, 0.3f)), transform.rotation * Vector3.forward);
     }
 }

@@ -11,19 +11,10 @@ namespace UnityEngine
     {
         private static readonly Dictionary<Type, List<FieldInfo>> Fields = new Dictionary<Type, List<FieldInfo>>();
 
-        internal static T Instantiate<T>(T original, Transform parent, bool worldPositionStays, Vector3? position = null, Quaternion? rotation = null) where T : Object
+        internal static GameObject Instantiate(GameObject source, Transform parent, bool worldPositionStays)
         {
-            if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
+            if (source == null) throw new ArgumentException("The Object you want to instantiate is null.");
             var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
-            GameObject source = original as GameObject ?? (original as Component)?.gameObject;
-            if (source == null)
-            {
-                var copy = (Object)New(original.GetType());
-                map[original] = copy;
-                CopyFields(original, copy, original.GetType(), map, 0);
-                copy.name = original.name + "(Clone)";
-                return (T)copy;
-            }
 
             // The whole hierarchy first, then the fields (so references into it can be remapped), then the messages.
             GameObject clone = CloneTree(source, map);
@@ -34,18 +25,13 @@ namespace UnityEngine
             }
             Transform t = clone._t;
             if (parent != null) t.Attach(parent);
-            if (position.HasValue)
-            {
-                t.position = position.Value;
-                t.rotation = rotation.Value;
-            }
-            else if (parent == null || worldPositionStays)
+            if (parent == null || worldPositionStays)
             {
                 t.position = source._t.position;
                 t.rotation = source._t.rotation;
             }
             clone.RefreshTree();
-            return (T)map[original];
+            return clone;
         }
 
         private static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map)

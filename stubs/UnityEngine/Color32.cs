@@ -8,12 +8,10 @@ namespace UnityEngine
     {
         public byte r, g, b, a;
 
-        public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
-
         public static implicit operator Color32(Color c)
         {
             byte B(float f) => (byte)Math.Round(Mathf.Clamp01(f) * 255f);
-            return new Color32(B(c.r), B(c.g), B(c.b), B(c.a));
+            return new Color32 { r = B(c.r), g = B(c.g), b = B(c.b), a = B(c.a) };
         }
     }
 }

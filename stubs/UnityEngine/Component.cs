@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Component, a part of a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -9,14 +7,11 @@ namespace UnityEngine
 
         public GameObject gameObject => _go;
         public Transform transform => _go?._t;
-        public string tag { get => _go.tag; set => _go.tag = value; }
-        public bool CompareTag(string tag) => _go.CompareTag(tag);
+        public string tag => _go.tag;
 
         public T GetComponent<T>() => _go.GetComponent<T>();
-        public Component GetComponent(Type type) => _go.GetComponent(type);
-        public T[] GetComponents<T>() => _go.GetComponents<T>();
-        public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
+        public T GetComponentInChildren<T>() => _go.GetComponentInChildren<T>();
+        public T[] GetComponentsInChildren<T>() => _go.GetComponentsInChildren<T>();
 
         internal override void DestroyNow()
         {

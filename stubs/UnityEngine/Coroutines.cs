@@ -56,7 +56,7 @@ namespace UnityEngine
         internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine)
         {
             if (routine == null) throw new NullReferenceException("routine is null");
-            if (owner._destroyed || !owner._go.activeInHierarchy || owner._go.IsAsset)
+            if (owner._destroyed || !owner._go.Live)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!");
                 return null;

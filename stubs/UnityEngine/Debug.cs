@@ -5,18 +5,14 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        // A release build by default: the game's DebugHelper.Log then prints only forced messages.
-        public static bool isDebugBuild { get; set; }
+        // A release build: the game's DebugHelper.Log then prints only forced messages.
+        public static bool isDebugBuild => false;
 
-        public static void Log(object message) => EngineHost.Log.WriteLine(message ?? "Null");
-        public static void Log(object message, Object context) => Log(message);
-        public static void LogWarning(object message) => Log("Warning: " + message);
-        public static void LogWarning(object message, Object context) => LogWarning(message);
-        public static void LogError(object message) => Log("Error: " + message);
-        public static void LogError(object message, Object context) => LogError(message);
+        public static void Log(object message, Object context = null) => EngineHost.Log.WriteLine(message ?? "Null");
+        public static void LogWarning(object message, Object context = null) => Log("Warning: " + message);
+        public static void LogError(object message, Object context = null) => Log("Error: " + message);
 
-        public static void LogException(Exception exception) => LogException(exception, null);
-        public static void LogException(Exception exception, Object context)
+        public static void LogException(Exception exception, Object context = null)
         {
             var at = new System.Diagnostics.StackTrace(exception).GetFrame(0)?.GetMethod();
             Log(exception.GetType().Name + ": " + exception.Message + (at == null ? "" : " (at " + at.DeclaringType?.Name + "." + at.Name + ")"));

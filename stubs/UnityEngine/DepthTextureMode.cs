@@ -1,8 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): camera depth texture flags.
-using System;
-
 namespace UnityEngine
 {
-    [Flags]
-    public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+    public enum DepthTextureMode { Depth = 1 }
 }

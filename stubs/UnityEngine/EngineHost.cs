@@ -29,7 +29,7 @@ namespace UnityEngine
         // Build index = registration order; registering a name again replaces its builder.
         public static void RegisterScene(string name, Action build)
         {
-            int i = SceneManager.Scenes.FindIndex(s => s.Key == name);
+            int i = SceneManager.IndexOf(name);
             var scene = new KeyValuePair<string, Action>(name, build);
             if (i >= 0) SceneManager.Scenes[i] = scene; else SceneManager.Scenes.Add(scene);
         }
@@ -130,7 +130,7 @@ namespace UnityEngine
             }
         }
 
-        private static List<MonoBehaviour> Running() => _behaviours.FindAll(b => !b._destroyed && b._awoken && b._go.activeInHierarchy && !b._go.IsAsset);
+        private static List<MonoBehaviour> Running() => _behaviours.FindAll(b => !b._destroyed && b._awoken && b._go.Live);
 
         private static void Raise(Action handlers)
         {

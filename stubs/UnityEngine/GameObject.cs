@@ -32,10 +32,11 @@ namespace UnityEngine
         public int layer { get; set; }
         public bool activeSelf => _activeSelf;
         public bool activeInHierarchy => _activeSelf && (_t._parent == null || _t._parent._go.activeInHierarchy);
-        public bool CompareTag(string tag) => this.tag == tag;
 
         // Part of a prefab made by EngineHost.NewPrefab: never gets messages, never found.
         internal bool IsAsset => _t.root._go._asset;
+        // Not destroyed, active, in the world (not an asset): gets messages, is found.
+        internal bool Live => !_destroyed && activeInHierarchy && !IsAsset;
 
         public void SetActive(bool value)
         {
@@ -57,34 +58,31 @@ namespace UnityEngine
             return default;
         }
 
-        public Component GetComponent(Type type) => _comps.Find(type.IsInstanceOfType);
-        public T[] GetComponents<T>() { var l = new List<T>(); Collect(l, true, false, false); return l.ToArray(); }
-
-        public T GetComponentInChildren<T>(bool includeInactive = false)
+        // Active objects only, as Unity's default (includeInactive false).
+        public T GetComponentInChildren<T>()
         {
             var l = new List<T>();
-            Collect(l, includeInactive, true, true);
+            Collect(l, true);
             return l.Count > 0 ? l[0] : default;
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        public T[] GetComponentsInChildren<T>()
         {
             var l = new List<T>();
-            Collect(l, includeInactive, false, true);
+            Collect(l, false);
             return l.ToArray();
         }
 
-        private void Collect<T>(List<T> list, bool inactive, bool first, bool children)
+        private void Collect<T>(List<T> list, bool first)
         {
-            if (!inactive && !activeInHierarchy) return;
+            if (!activeInHierarchy) return;
             foreach (Component c in _comps)
             {
                 if (c is T t) { list.Add(t); if (first) return; }
             }
-            if (!children) return;
             foreach (Transform child in _t._children)
             {
-                child._go.Collect(list, inactive, first, true);
+                child._go.Collect(list, first);
                 if (first && list.Count > 0) return;
             }
         }
@@ -97,7 +95,7 @@ namespace UnityEngine
             if (typeof(Transform).IsAssignableFrom(type)) return _t;
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                if (GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
+                if (!_comps.Exists(r.m_Type0.IsInstanceOfType)) AddComponent(r.m_Type0);
             }
             Component c = Attach(type);
             (c as MonoBehaviour)?.Refresh();
@@ -132,7 +130,7 @@ namespace UnityEngine
         {
             foreach (GameObject go in EngineHost._objects)
             {
-                if (!go._destroyed && go.activeInHierarchy && !go.IsAsset && match(go)) return go;
+                if (go.Live && match(go)) return go;
             }
             return null;
         }

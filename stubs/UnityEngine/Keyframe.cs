@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): one key of an AnimationCurve.
+// Stand-in for the Unity engine (UnityEngine): one key of an AnimationCurve (flat tangents).
 using System;
 
 namespace UnityEngine
@@ -6,16 +6,8 @@ namespace UnityEngine
     [Serializable]
     public struct Keyframe
     {
-        public float time, value, inTangent, outTangent;
+        public float time, value;
 
-        public Keyframe(float time, float value) : this(time, value, 0, 0) { }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
+        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 }

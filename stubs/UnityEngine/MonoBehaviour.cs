@@ -50,7 +50,7 @@ namespace UnityEngine
             }
         }
 
-        private bool Live => !_destroyed && !_go._dying && _go.activeInHierarchy && !_go.IsAsset;
+        private bool Live => !_destroyed && !_go._dying && _go.Live;
 
         // Brings the life cycle in line with the activation: Awake once, OnEnable/OnDisable, coroutines stop when inactive.
         internal void Refresh()

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): Object, the base of engine objects (fake null, Instantiate, Destroy, Find).
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -31,13 +30,11 @@ namespace UnityEngine
         public static bool operator !=(Object a, Object b) => !(a == b);
         public static implicit operator bool(Object exists) => !Dead(exists);
 
-        public static T Instantiate<T>(T original) where T : Object => Cloner.Instantiate(original, null, true);
-        public static T Instantiate<T>(T original, Transform parent) where T : Object => Cloner.Instantiate(original, parent, false);
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => Cloner.Instantiate(original, parent, worldPositionStays);
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => Cloner.Instantiate(original, null, true, position, rotation);
+        // The game instantiates GameObjects only (prefabs and scene objects).
+        public static GameObject Instantiate(GameObject original) => Cloner.Instantiate(original, null, true);
+        public static GameObject Instantiate(GameObject original, Transform parent, bool worldPositionStays) => Cloner.Instantiate(original, parent, worldPositionStays);
 
-        public static void Destroy(Object obj) => Destroy(obj, 0f);
-        public static void Destroy(Object obj, float t) { if (obj != null) EngineHost._destroyQueue.Add((obj, Time._time + t)); }
+        public static void Destroy(Object obj, float t = 0f) { if (obj != null) EngineHost._destroyQueue.Add((obj, Time._time + t)); }
         public static void DestroyImmediate(Object obj) { if (obj != null) obj.DestroyNow(); }
         internal virtual void DestroyNow() => _destroyed = true;
 
@@ -67,5 +64,5 @@ namespace UnityEngine
         }
     }
 
-    public enum HideFlags { None = 0, DontSave = 52, HideAndDontSave = 61 }
+    public enum HideFlags { DontSave = 52 }
 }

@@ -1,20 +1,16 @@
-// Stand-in for the Unity engine (UnityEngine): particle system (holds play and module state; no particles).
-using System;
-
+// Stand-in for the Unity engine (UnityEngine): particle system (holds module state; no particles, so Stop has nothing to do).
 namespace UnityEngine
 {
     public sealed class ParticleSystem : Component
     {
         [SerializeField] private float m_Duration = 5f;
-        [SerializeField] private bool m_Looping = true;
         [SerializeField] private bool m_EmissionEnabled = true;
         [SerializeField] private float m_RateOverTime = 10f;
-        [NonSerialized] internal bool _stopped;
 
         public MainModule main => new MainModule(this);
         public EmissionModule emission => new EmissionModule(this);
 
-        public void Stop() => _stopped = true;
+        public void Stop() { }
 
         // Modules are views on the system: setting their properties changes the system.
         public struct MainModule
@@ -22,8 +18,7 @@ namespace UnityEngine
             private readonly ParticleSystem _system;
             internal MainModule(ParticleSystem system) { _system = system; }
 
-            public float duration { get => _system.m_Duration; set => _system.m_Duration = value; }
-            public bool loop { get => _system.m_Looping; set => _system.m_Looping = value; }
+            public float duration => _system.m_Duration;
         }
 
         public struct EmissionModule

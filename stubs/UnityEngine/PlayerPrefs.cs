@@ -1,6 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): PlayerPrefs, kept in PlayerPrefs.json under persistentDataPath (written at each change).
 using System.Collections.Generic;
-using System.Globalization;
 using System.IO;
 using System.Text.Json;
 
@@ -29,10 +28,8 @@ namespace UnityEngine
         internal static void Reload() => _prefs = null;
 
         public static bool HasKey(string key) => Prefs.ContainsKey(key);
-        public static string GetString(string key, string defaultValue = "") => Prefs.TryGetValue(key, out string v) ? v : defaultValue;
-        public static int GetInt(string key, int defaultValue = 0) => Prefs.TryGetValue(key, out string v) && int.TryParse(v, NumberStyles.Integer, CultureInfo.InvariantCulture, out int i) ? i : defaultValue;
+        public static string GetString(string key) => Prefs.TryGetValue(key, out string v) ? v : "";
         public static void SetString(string key, string value) { Prefs[key] = value; Save(); }
-        public static void SetInt(string key, int value) => SetString(key, value.ToString(CultureInfo.InvariantCulture));
         public static void DeleteAll() { Prefs.Clear(); Save(); }
 
         public static void Save()

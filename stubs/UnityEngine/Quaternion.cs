@@ -37,7 +37,6 @@ namespace UnityEngine
                 float Deg(double r) { float d = (float)(r * Mathf.Rad2Deg) % 360f + 360f; return d >= 360f ? d - 360f : d; }
                 return new Vector3(Deg(ex), Deg(ey), Deg(ez));
             }
-            set { this = Euler(value); }
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);

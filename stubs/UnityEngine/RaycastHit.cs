@@ -3,10 +3,7 @@ namespace UnityEngine
 {
     public struct RaycastHit
     {
-        public Collider collider;
-        public Vector3 point;
+        public Transform transform;
         public float distance;
-
-        public Transform transform => collider != null ? collider.transform : null;
     }
 }

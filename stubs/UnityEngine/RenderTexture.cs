@@ -3,16 +3,10 @@ namespace UnityEngine
 {
     public sealed class RenderTexture : Texture
     {
-        public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default)
-        {
-            _width = width;
-            _height = height;
-            this.format = format;
-        }
+        public RenderTextureFormat format { get; private set; }
 
-        public RenderTextureFormat format { get; }
-
-        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format) => new RenderTexture(width, height, depthBuffer, format);
+        public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
+            => new RenderTexture { _width = width, _height = height, format = format };
 
         public static void ReleaseTemporary(RenderTexture temp) { }
     }

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): render texture formats.
 namespace UnityEngine
 {
-    public enum RenderTextureFormat { Depth = 1, ARGBHalf = 2, Default = 7 }
+    public enum RenderTextureFormat { Depth = 1, ARGBHalf = 2 }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         private static readonly List<string> SortingLayers = new List<string> { "Default" };
 
-        public bool enabled = true;
         public Material sharedMaterial;
         public string sortingLayerName = "Default";
         public int sortingOrder;

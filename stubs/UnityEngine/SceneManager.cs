@@ -25,18 +25,14 @@ namespace UnityEngine.SceneManagement
         internal static AsyncOperation _pending;
 
         public static Scene GetActiveScene() => new Scene(_active);
-        public static void LoadScene(string sceneName) => Request(Scenes.FindIndex(s => s.Key == sceneName), sceneName);
-        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, sceneBuildIndex.ToString());
+        public static void LoadScene(string sceneName) => Request(IndexOf(sceneName), sceneName, 0.9f);
+        public static void LoadScene(int sceneBuildIndex) => Request(sceneBuildIndex, sceneBuildIndex.ToString(), 0.9f);
+        public static AsyncOperation LoadSceneAsync(string sceneName) => Request(IndexOf(sceneName), sceneName, 0f);
 
-        public static AsyncOperation LoadSceneAsync(string sceneName)
-        {
-            AsyncOperation op = Request(Scenes.FindIndex(s => s.Key == sceneName), sceneName);
-            if (op != null) op.progress = 0f;
-            return op;
-        }
+        internal static int IndexOf(string name) => Scenes.FindIndex(s => s.Key == name);
 
         // The load happens at the start of the next frame (an asynchronous one climbs to 0.9 over three frames first and waits for allowSceneActivation).
-        private static AsyncOperation Request(int index, string label)
+        private static AsyncOperation Request(int index, string label, float progress)
         {
             if (index < 0 || index >= Scenes.Count)
             {
@@ -44,7 +40,7 @@ namespace UnityEngine.SceneManagement
                 return null;
             }
             _pendingIndex = index;
-            return _pending = new AsyncOperation { progress = 0.9f };
+            return _pending = new AsyncOperation { progress = progress };
         }
 
         internal static void Update()
@@ -54,10 +50,7 @@ namespace UnityEngine.SceneManagement
             if (op.progress < 0.9f) { op.progress = System.Math.Min(0.9f, op.progress + 0.3f); return; }
             if (!op.allowSceneActivation) return;
             _pending = null;
-            foreach (GameObject go in EngineHost._objects.ToArray())
-            {
-                if (!go._destroyed && go._t._parent == null && !go._asset && !go._ddol) go.DestroyNow();
-            }
+            foreach (GameObject go in GetActiveScene().GetRootGameObjects()) go.DestroyNow();
             _active = _pendingIndex;
             EngineHost._building = true;
             try { Scenes[_active].Value(); }

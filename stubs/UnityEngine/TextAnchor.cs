@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine (UnityEngine): text alignment.
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperCenter = 1 }
 }

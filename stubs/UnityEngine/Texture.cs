@@ -5,7 +5,7 @@ namespace UnityEngine
     {
         protected int _width, _height;
 
-        public virtual int width => _width;
-        public virtual int height => _height;
+        public int width => _width;
+        public int height => _height;
     }
 }

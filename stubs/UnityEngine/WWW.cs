@@ -20,7 +20,6 @@ namespace UnityEngine
 
         public string text { get; } = "";
         public string error { get; }
-        public bool isDone => true;
         public override bool keepWaiting => false;
     }
 }

@@ -18,7 +18,7 @@ using UnityEngine;
 // - Object groups "poolN" (the pool's things) and "level" (level decos): type = PrefabLibrarySO field, name = sprite
 //   (default: the type), rectangle = the tiles covered, properties "direction" (default Up), "flipped", "order",
 //   "skipTurns", "threat", "movesPerTurn", "canReceiveMolus" (default 0, 1 for NPC swimmers else 0, the prefab's
-//   NbMovesPerTurnByDefault, true), "portal", "destination" (0 = ladder out), "pool", and "scale"/"flipX"/"flipY"
+//   NbMovesPerTurnByDefault, true), "portal", "destination" (0 = ladder out), and "scale"/"flipX"/"flipY"
 //   for Free decos. Lines cover 2 tiles and forbid moving between them.
 public class TmxController : MonoBehaviour
 {
@@ -32,7 +32,6 @@ public class TmxController : MonoBehaviour
     int _levelNumber;
     XmlDocument _map;
     Dictionary<XmlElement, int> _tilesets;
-    Dictionary<string, Entity> _entities;
     #endregion //Private Variables
 
     #region Public Functions
@@ -41,15 +40,10 @@ public class TmxController : MonoBehaviour
         _prefabFields = typeof(PrefabLibrarySO).GetFields(BindingFlags.Public | BindingFlags.Instance)
             .Where(f => f.FieldType == typeof(GameObject))
             .ToDictionary(f => f.Name);
-        _map = null;
     }
 
     public IEnumerator DoWaitLoadTmxMap(int chapterNumber, int levelNumber)
     {
-        if (_prefabFields == null)
-        {
-            Init();
-        }
         _chapterNumber = chapterNumber;
         _levelNumber = levelNumber;
         _map = null;
@@ -71,10 +65,6 @@ public class TmxController : MonoBehaviour
             {
                 XmlDocument external = null;
                 yield return DoWaitReadXml(GameDataHelper.GetStreamingAssetFilepath(LevelsFolder, source), d => external = d);
-                if (external == null)
-                {
-                    yield break;
-                }
                 definition = external.DocumentElement;
             }
             _tilesets[definition] = GetInt(tileset, "firstgid", 1);
@@ -84,19 +74,11 @@ public class TmxController : MonoBehaviour
 
     public Level LoadCurrentLevel()
     {
-        if (_map == null)
-        {
-            DebugHelper.LogError("TmxController : no map loaded for level " + _chapterNumber + "-" + _levelNumber);
-            return null;
-        }
-
         XmlElement root = _map.DocumentElement;
-        _entities = new Dictionary<string, Entity>();
         Dictionary<string, string> properties = GetProperties(root);
         int width = GetInt(root, "width", 0);
         int height = GetInt(root, "height", 0);
-        int defaultNbSlots = ScriptableObjectsManager.Settings != null ? ScriptableObjectsManager.Settings.NbInventorySlotsInLevelByDefault : 3;
-        Level level = new Level(_chapterNumber, _levelNumber, width, height, GetInt(properties, "inventorySlots", defaultNbSlots));
+        Level level = new Level(_chapterNumber, _levelNumber, width, height, GetInt(properties, "inventorySlots", ScriptableObjectsManager.Settings.NbInventorySlotsInLevelByDefault));
         level.TMXVersionNumber = GetInt(properties, "version", 0);
         level.CameraInitialPos = new Vector3(GetFloat(properties, "cameraX", (width - 1) / 2f), GetFloat(properties, "cameraY", (height - 1) / 2f), 0f);
         level.CameraInitialZoomLevel = GetFloat(properties, "cameraZoom", GetZoomToFit(width, height));
@@ -120,11 +102,6 @@ public class TmxController : MonoBehaviour
 
         LoadGoals(level, properties);
         level.Pools.Sort((a, b) => a.Id.CompareTo(b.Id));
-
-        if (level.Hero == null)
-        {
-            DebugHelper.LogError("TmxController : level " + level + " has no hero");
-        }
         return level;
     }
     #endregion //Public Functions
@@ -141,15 +118,7 @@ public class TmxController : MonoBehaviour
         }
 
         XmlDocument document = new XmlDocument();
-        try
-        {
-            document.LoadXml(www.text);
-        }
-        catch (XmlException e)
-        {
-            DebugHelper.LogError("Can't read " + filepath + " : " + e.Message);
-            yield break;
-        }
+        document.LoadXml(www.text);
         onLoaded(document);
     }
 
@@ -157,13 +126,9 @@ public class TmxController : MonoBehaviour
     {
         bool isGround = name == "ground";
         Pool pool = isGround ? null : GetOrCreatePool(level, name);
-        if (!isGround && pool == null)
-        {
-            return;
-        }
         string[] cells = layer.SelectSingleNode("data").InnerText.Split(new char[] { ',', '\n', '\r', ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
         int minX = int.MaxValue, minY = int.MaxValue, maxX = int.MinValue, maxY = int.MinValue;
-        for (int i = 0; i < cells.Length && i < level.Width * level.Height; ++i)
+        for (int i = 0; i < cells.Length; ++i)
         {
             uint gid = uint.Parse(cells[i], CultureInfo.InvariantCulture);
             XmlElement tile = GetTile(gid & 0x1FFFFFFF);
@@ -175,13 +140,8 @@ public class TmxController : MonoBehaviour
             // Tiled rows go down from the top, y goes up from the bottom
             TileCoordinates coordinates = new TileCoordinates(i % level.Width, level.Height - 1 - i / level.Width);
             Dictionary<string, string> properties = GetProperties(tile);
-            string type = GetTmxType(tile);
-            Entity entity = GetEntity(type);
-            if (entity == null)
-            {
-                continue;
-            }
-            TiledItem item = new TiledItem(entity, GetString(properties, "sprite", type), coordinates, 1, 1,
+            string type = tile.GetAttribute("type");
+            TiledItem item = new TiledItem(GetEntity(type), GetString(properties, "sprite", type), coordinates, 1, 1,
                 GetDirection(properties), (gid & 0x80000000) != 0);
             if (isGround)
             {
@@ -197,7 +157,7 @@ public class TmxController : MonoBehaviour
             }
         }
 
-        if (pool != null && minX <= maxX)
+        if (pool != null)
         {
             Dictionary<string, string> properties = GetProperties(layer);
             pool.CameraPos = new Vector2(GetFloat(properties, "cameraX", (minX + maxX) / 2f), GetFloat(properties, "cameraY", (minY + maxY) / 2f));
@@ -208,12 +168,8 @@ public class TmxController : MonoBehaviour
     void LoadObject(Level level, Pool pool, XmlElement tmxObject)
     {
         Dictionary<string, string> properties = GetProperties(tmxObject);
-        string type = GetTmxType(tmxObject);
+        string type = tmxObject.GetAttribute("type");
         Entity entity = GetEntity(type);
-        if (entity == null)
-        {
-            return;
-        }
 
         string spriteName = tmxObject.GetAttribute("name");
         if (spriteName == string.Empty)
@@ -237,8 +193,8 @@ public class TmxController : MonoBehaviour
 
         // The rectangle covers the body on the grid; its Width x Height are given facing Up
         DirectionEnum direction = GetDirection(properties);
-        int sizeX = Math.Max(1, (int)Math.Round(w));
-        int sizeY = Math.Max(1, (int)Math.Round(h));
+        int sizeX = (int)Math.Round(w);
+        int sizeY = (int)Math.Round(h);
         bool isHorizontal = GameDataHelper.IsHorizontal(direction);
         TileCoordinates coordinates = new TileCoordinates((int)Math.Round(x), level.Height - (int)Math.Round(y) - sizeY);
         TiledItem item = new TiledItem(entity, spriteName, coordinates, isHorizontal ? sizeY : sizeX, isHorizontal ? sizeX : sizeY,
@@ -251,20 +207,19 @@ public class TmxController : MonoBehaviour
                 level.Hero = LoadCharacter(item, properties, 0);
                 break;
             case EntityTypeEnum.Swimmer:
-                RequirePool(pool, type).Characters.Add(LoadCharacter(item, properties, type.StartsWith("NPC") ? 1 : 0));
+                pool.Characters.Add(LoadCharacter(item, properties, type.StartsWith("NPC") ? 1 : 0));
                 break;
             case EntityTypeEnum.Object:
                 PoolObject poolObject = new PoolObject(item);
                 poolObject.LoadMovingValues(GetInt(properties, "movesPerTurn", GetDefaultNbMovesPerTurn(entity)), 0);
-                RequirePool(pool, type).Items.Add(poolObject);
+                pool.Items.Add(poolObject);
                 break;
             case EntityTypeEnum.Line:
             case EntityTypeEnum.Corner:
-                RequirePool(pool, type).Items.Add(item);
+                pool.Items.Add(item);
                 break;
             case EntityTypeEnum.Portal:
-                int poolId = GetInt(properties, "pool", pool != null ? pool.Id : 0);
-                level.Portals.Add(new Portal(item, GetInt(properties, "portal", 0), GetInt(properties, "destination", 0), poolId));
+                level.Portals.Add(new Portal(item, GetInt(properties, "portal", 0), GetInt(properties, "destination", 0), pool.Id));
                 break;
             default:
                 AddDeco(level, pool, item);
@@ -306,45 +261,24 @@ public class TmxController : MonoBehaviour
                 }
                 else
                 {
-                    // The aim compares the prefab's name: take it from the prefab when there is one
-                    Entity entity = GetEntity(words[4]);
-                    string prefabName = entity != null && entity.Prefab != null ? entity.Prefab.name : words[4];
-                    goal.Aims.Add(new ObjectRegulationAim(i + 1, words[3], regulation, count, prefabName, words[5]));
+                    goal.Aims.Add(new ObjectRegulationAim(i + 1, words[3], regulation, count, words[4], words[5]));
                 }
             }
             level.Goals.Add(goal);
-        }
-
-        if (level.Goals.Count == 0 || level.Goals[0].Index != 0 || !level.Goals[0].IsSwimOutOnly())
-        {
-            DebugHelper.LogError("TmxController : level " + level + " must have a swim-out only goal0");
         }
     }
     #endregion //Loading
 
     #region Helpers
+    // Layer "poolN"
     Pool GetOrCreatePool(Level level, string name)
     {
-        int id;
-        if (!name.StartsWith("pool") || !int.TryParse(name.Substring(4), out id))
-        {
-            DebugHelper.LogError("TmxController : unknown layer " + name);
-            return null;
-        }
+        int id = int.Parse(name.Substring(4), CultureInfo.InvariantCulture);
         Pool pool = level.GetPool(id);
         if (pool == null)
         {
             pool = new Pool(id, level.Width, level.Height);
             level.Pools.Add(pool);
-        }
-        return pool;
-    }
-
-    Pool RequirePool(Pool pool, string type)
-    {
-        if (pool == null)
-        {
-            throw new Exception("TmxController : " + type + " must be in a pool's object group");
         }
         return pool;
     }
@@ -373,31 +307,10 @@ public class TmxController : MonoBehaviour
         return null;
     }
 
-    // The entity of a PrefabLibrarySO field, shared by the items of a level
+    // The entity of a PrefabLibrarySO field, one per item (a character's prefab may change)
     Entity GetEntity(string prefabName)
     {
-        Entity entity;
-        if (_entities.TryGetValue(prefabName, out entity))
-        {
-            return entity;
-        }
-
-        FieldInfo field;
-        if (!_prefabFields.TryGetValue(prefabName, out field))
-        {
-            DebugHelper.LogError("TmxController : no prefab " + prefabName + " in PrefabLibrarySO");
-        }
-        else
-        {
-            GameObject prefab = ScriptableObjectsManager.PrefabLibrary != null ? (GameObject)field.GetValue(ScriptableObjectsManager.PrefabLibrary) : null;
-            if (prefab == null)
-            {
-                DebugHelper.LogWarning("TmxController : prefab " + prefabName + " is not set");
-            }
-            entity = new Entity(prefab, GetEntityType(prefabName));
-        }
-        _entities[prefabName] = entity;
-        return entity;
+        return new Entity((GameObject)_prefabFields[prefabName].GetValue(ScriptableObjectsManager.PrefabLibrary), GetEntityType(prefabName));
     }
 
     static EntityTypeEnum GetEntityType(string prefabName)
@@ -415,7 +328,7 @@ public class TmxController : MonoBehaviour
 
     static int GetDefaultNbMovesPerTurn(Entity entity)
     {
-        AbstractMoveableBaseBehaviour behaviour = entity.Prefab != null ? entity.Prefab.GetComponent<AbstractMoveableBaseBehaviour>() : null;
+        AbstractMoveableBaseBehaviour behaviour = entity.Prefab.GetComponent<AbstractMoveableBaseBehaviour>();
         return behaviour != null ? behaviour.NbMovesPerTurnByDefault : 1;
     }
 
@@ -426,14 +339,7 @@ public class TmxController : MonoBehaviour
 
     static int GetGoalIndex(string propertyName)
     {
-        int index;
-        return int.TryParse(propertyName.Substring(4), out index) ? index : int.MaxValue;
-    }
-
-    static string GetTmxType(XmlElement element)
-    {
-        string type = element.GetAttribute("type");
-        return type != string.Empty ? type : element.GetAttribute("class");
+        return int.Parse(propertyName.Substring(4), CultureInfo.InvariantCulture);
     }
 
     static Dictionary<string, string> GetProperties(XmlElement element)
@@ -441,7 +347,7 @@ public class TmxController : MonoBehaviour
         Dictionary<string, string> properties = new Dictionary<string, string>();
         foreach (XmlElement property in element.SelectNodes("properties/property"))
         {
-            properties[property.GetAttribute("name")] = property.HasAttribute("value") ? property.GetAttribute("value") : property.InnerText;
+            properties[property.GetAttribute("name")] = property.GetAttribute("value");
         }
         return properties;
     }

@@ -13,10 +13,6 @@ public class TileCoordinates
     #endregion //Public Fields
 
     #region Constructors
-    public TileCoordinates()
-    {
-    }
-
     public TileCoordinates(int x, int y)
     {
         this.x = x;

@@ -19,10 +19,6 @@ public class TiledItem : BaseItem
     #region Constructors
     public TiledItem()
     {
-        Coordinates = new TileCoordinates(0, 0);
-        Direction = DirectionEnum.Up;
-        Width = 1;
-        Height = 1;
     }
 
     public TiledItem(Entity entity, string spriteName, TileCoordinates coordinates, int width, int height, DirectionEnum direction, bool isFlipped)
@@ -38,7 +34,7 @@ public class TiledItem : BaseItem
     public TiledItem(TiledItem original)
         : base(original)
     {
-        Coordinates = original.Coordinates != null ? original.Coordinates.Copy() : null;
+        Coordinates = original.Coordinates.Copy();
         Direction = original.Direction;
         Width = original.Width;
         Height = original.Height;

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public static class GameObjectExtensionMethods
 {
-    // GetComponent that gives null (not Unity's fake null) when absent, and says so if asked
+    // GetComponent that gives null when absent (or without a GameObject), and says so if asked
     public static T SafeGetComponent<T>(this GameObject gameObject, bool errorIfNotFound = true)
     {
         if (gameObject == null)
@@ -15,7 +15,7 @@ public static class GameObjectExtensionMethods
         }
 
         T component = gameObject.GetComponent<T>();
-        if (component == null || (component is Object && component as Object == null))
+        if (component == null)
         {
             if (errorIfNotFound)
             {
@@ -47,14 +47,7 @@ public static class GameObjectExtensionMethods
     // Layer by name, on the object and all its children
     public static void SetLayer(this GameObject gameObject, string layerName)
     {
-        int layer = LayerMask.NameToLayer(layerName);
-        if (layer < 0)
-        {
-            DebugHelper.LogWarning("Unknown layer " + layerName);
-            return;
-        }
-
-        gameObject.layer = layer;
+        gameObject.layer = LayerMask.NameToLayer(layerName);
         Transform parent = gameObject.transform;
         for (int i = 0; i < parent.childCount; i++)
         {

@@ -27,13 +27,6 @@ public abstract class MonoBehaviourSingleton<T> : MonoBehaviour where T : MonoBe
 
     protected virtual void Awake()
     {
-        if (_instance != null && _instance != this)
-        {
-            // A later copy (its scene loaded again): the first one stays, with its state
-            Destroy(gameObject);
-            return;
-        }
-
         _instance = (T)this;
         DontDestroyOnLoad(gameObject);
     }

@@ -5,17 +5,14 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 
-// SaveGameHelper's Binary format (BinaryFormatter is gone): every instance field, public or private (auto-property backing fields
-// included), of [Serializable] classes and structs, primitives, strings, enums, arrays, List<T> and null. Fields are written with
-// their name, so a field added or removed later keeps its default or is skipped. Objects are rebuilt through their parameterless
-// constructor when there is one, without any constructor otherwise.
+// SaveGameHelper's Binary format (BinaryFormatter is gone): every instance field, public or private (auto-property backing
+// fields included), of the saved class and of the classes it holds, in declaration order; the values are booleans, ints,
+// floats, strings, enums, List<T>, classes and null. Objects are rebuilt without running a constructor.
 public static class BinarySaveSerializer
 {
     #region Private members
 
-    private const string MAGIC = "SaveGameBinary1";
-    private const int MAX_DEPTH = 32;
-    private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+    private const BindingFlags FIELD_FLAGS = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
 
     #endregion
 
@@ -28,24 +25,17 @@ public static class BinarySaveSerializer
         using (MemoryStream stream = new MemoryStream())
         using (BinaryWriter writer = new BinaryWriter(stream))
         {
-            writer.Write(MAGIC);
-            writer.Write(typeof(T).FullName);
-            WriteValue(writer, data, typeof(T), 0);
+            WriteValue(writer, data, typeof(T));
             writer.Flush();
             return stream.ToArray();
         }
     }
 
-    // Throws on data that is not a T saved by Serialize
     public static T Deserialize<T>(byte[] bytes)
     {
         using (BinaryReader reader = new BinaryReader(new MemoryStream(bytes)))
         {
-            if (reader.ReadString() != MAGIC || reader.ReadString() != typeof(T).FullName)
-            {
-                throw new InvalidDataException("not a saved " + typeof(T).Name);
-            }
-            return (T)ReadValue(reader, typeof(T), 0);
+            return (T)ReadValue(reader, typeof(T));
         }
     }
 
@@ -53,234 +43,100 @@ public static class BinarySaveSerializer
 
 
 
-    #region Writing
+    #region Private methods
 
-    private static void WriteValue(BinaryWriter writer, object value, Type type, int depth)
+    private static void WriteValue(BinaryWriter writer, object value, Type type)
     {
-        if (depth > MAX_DEPTH)
-        {
-            throw new NotSupportedException("too deep (cycle?) at " + type.Name);
-        }
-
-        Type nullableType = Nullable.GetUnderlyingType(type);
-        if (!type.IsValueType || nullableType != null)
+        if (!type.IsValueType)
         {
             writer.Write(value != null);
             if (value == null)
             {
                 return;
             }
-            type = nullableType ?? type;
         }
 
         if (type.IsEnum)
         {
-            writer.Write(Convert.ToInt64(value));
-            return;
+            writer.Write(Convert.ToInt32(value));
         }
-
-        switch (Type.GetTypeCode(type))
+        else if (type == typeof(bool))
         {
-            case TypeCode.Boolean: writer.Write((bool)value); return;
-            case TypeCode.Char: writer.Write((ushort)(char)value); return;
-            case TypeCode.SByte: writer.Write((sbyte)value); return;
-            case TypeCode.Byte: writer.Write((byte)value); return;
-            case TypeCode.Int16: writer.Write((short)value); return;
-            case TypeCode.UInt16: writer.Write((ushort)value); return;
-            case TypeCode.Int32: writer.Write((int)value); return;
-            case TypeCode.UInt32: writer.Write((uint)value); return;
-            case TypeCode.Int64: writer.Write((long)value); return;
-            case TypeCode.UInt64: writer.Write((ulong)value); return;
-            case TypeCode.Single: writer.Write((float)value); return;
-            case TypeCode.Double: writer.Write((double)value); return;
-            case TypeCode.Decimal: writer.Write((decimal)value); return;
-            case TypeCode.DateTime: writer.Write(((DateTime)value).ToBinary()); return;
-            case TypeCode.String: writer.Write((string)value); return;
+            writer.Write((bool)value);
         }
-
-        Type elementType = GetElementType(type);
-        if (elementType != null)
+        else if (type == typeof(int))
         {
-            IList list = (IList)value;
+            writer.Write((int)value);
+        }
+        else if (type == typeof(float))
+        {
+            writer.Write((float)value);
+        }
+        else if (type == typeof(string))
+        {
+            writer.Write((string)value);
+        }
+        else if (value is IList list)
+        {
             writer.Write(list.Count);
             foreach (object element in list)
             {
-                WriteValue(writer, element, elementType, depth + 1);
+                WriteValue(writer, element, type.GetGenericArguments()[0]);
             }
-            return;
         }
-
-        if (value.GetType() != type)
+        else
         {
-            throw new NotSupportedException(value.GetType().Name + " saved as a " + type.Name);
-        }
-
-        List<FieldInfo> fields = GetFields(type);
-        writer.Write(fields.Count);
-        foreach (FieldInfo field in fields)
-        {
-            using (MemoryStream fieldStream = new MemoryStream())
-            using (BinaryWriter fieldWriter = new BinaryWriter(fieldStream))
+            foreach (FieldInfo field in type.GetFields(FIELD_FLAGS))
             {
-                WriteValue(fieldWriter, field.GetValue(value), field.FieldType, depth + 1);
-                fieldWriter.Flush();
-                writer.Write(GetFieldKey(type, field));
-                writer.Write((int)fieldStream.Length);
-                writer.Write(fieldStream.ToArray());
+                WriteValue(writer, field.GetValue(value), field.FieldType);
             }
         }
     }
 
-    #endregion
-
-
-
-    #region Reading
-
-    private static object ReadValue(BinaryReader reader, Type type, int depth)
+    private static object ReadValue(BinaryReader reader, Type type)
     {
-        if (depth > MAX_DEPTH)
+        if (!type.IsValueType && !reader.ReadBoolean())
         {
-            throw new InvalidDataException("too deep at " + type.Name);
-        }
-
-        Type nullableType = Nullable.GetUnderlyingType(type);
-        if (!type.IsValueType || nullableType != null)
-        {
-            if (!reader.ReadBoolean())
-            {
-                return null;
-            }
-            type = nullableType ?? type;
+            return null;
         }
 
         if (type.IsEnum)
         {
-            return Enum.ToObject(type, reader.ReadInt64());
+            return Enum.ToObject(type, reader.ReadInt32());
         }
-
-        switch (Type.GetTypeCode(type))
+        if (type == typeof(bool))
         {
-            case TypeCode.Boolean: return reader.ReadBoolean();
-            case TypeCode.Char: return (char)reader.ReadUInt16();
-            case TypeCode.SByte: return reader.ReadSByte();
-            case TypeCode.Byte: return reader.ReadByte();
-            case TypeCode.Int16: return reader.ReadInt16();
-            case TypeCode.UInt16: return reader.ReadUInt16();
-            case TypeCode.Int32: return reader.ReadInt32();
-            case TypeCode.UInt32: return reader.ReadUInt32();
-            case TypeCode.Int64: return reader.ReadInt64();
-            case TypeCode.UInt64: return reader.ReadUInt64();
-            case TypeCode.Single: return reader.ReadSingle();
-            case TypeCode.Double: return reader.ReadDouble();
-            case TypeCode.Decimal: return reader.ReadDecimal();
-            case TypeCode.DateTime: return DateTime.FromBinary(reader.ReadInt64());
-            case TypeCode.String: return reader.ReadString();
+            return reader.ReadBoolean();
         }
-
-        Type elementType = GetElementType(type);
-        if (elementType != null)
+        if (type == typeof(int))
         {
+            return reader.ReadInt32();
+        }
+        if (type == typeof(float))
+        {
+            return reader.ReadSingle();
+        }
+        if (type == typeof(string))
+        {
+            return reader.ReadString();
+        }
+        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+        {
+            IList list = (IList)Activator.CreateInstance(type);
             int count = reader.ReadInt32();
-            IList list = type.IsArray ? Array.CreateInstance(elementType, count) : (IList)Activator.CreateInstance(type);
             for (int i = 0; i < count; i++)
             {
-                object element = ReadValue(reader, elementType, depth + 1);
-                if (type.IsArray)
-                {
-                    list[i] = element;
-                }
-                else
-                {
-                    list.Add(element);
-                }
+                list.Add(ReadValue(reader, type.GetGenericArguments()[0]));
             }
             return list;
         }
 
-        object obj = CreateInstance(type);
-        Dictionary<string, FieldInfo> fields = new Dictionary<string, FieldInfo>();
-        foreach (FieldInfo field in GetFields(type))
+        object obj = RuntimeHelpers.GetUninitializedObject(type);
+        foreach (FieldInfo field in type.GetFields(FIELD_FLAGS))
         {
-            fields[GetFieldKey(type, field)] = field;
-        }
-
-        int nbFields = reader.ReadInt32();
-        for (int i = 0; i < nbFields; i++)
-        {
-            string key = reader.ReadString();
-            byte[] fieldBytes = reader.ReadBytes(reader.ReadInt32());
-            FieldInfo field;
-            if (fields.TryGetValue(key, out field))
-            {
-                using (BinaryReader fieldReader = new BinaryReader(new MemoryStream(fieldBytes)))
-                {
-                    field.SetValue(obj, ReadValue(fieldReader, field.FieldType, depth + 1));
-                }
-            }
+            field.SetValue(obj, ReadValue(reader, field.FieldType));
         }
         return obj;
-    }
-
-    private static object CreateInstance(Type type)
-    {
-        if (type.IsValueType || type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
-        {
-            return Activator.CreateInstance(type, true);
-        }
-        return RuntimeHelpers.GetUninitializedObject(type);
-    }
-
-    #endregion
-
-
-
-    #region Types
-
-    // Element type of an array or a List<T>, null for anything else
-    private static Type GetElementType(Type type)
-    {
-        if (type.IsArray)
-        {
-            if (type.GetArrayRank() != 1)
-            {
-                throw new NotSupportedException("multidimensional array " + type.Name);
-            }
-            return type.GetElementType();
-        }
-        if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-        {
-            return type.GetGenericArguments()[0];
-        }
-        return null;
-    }
-
-    // Instance fields of the type and its bases, but [NonSerialized] ones; only [Serializable] classes (structs always)
-    private static List<FieldInfo> GetFields(Type type)
-    {
-        if (!type.IsValueType && !type.IsDefined(typeof(SerializableAttribute), false))
-        {
-            throw new NotSupportedException(type.Name + " is not [Serializable]");
-        }
-
-        List<FieldInfo> fields = new List<FieldInfo>();
-        for (Type declaringType = type; declaringType != null && declaringType != typeof(object); declaringType = declaringType.BaseType)
-        {
-            foreach (FieldInfo field in declaringType.GetFields(FIELD_FLAGS))
-            {
-                if (!field.IsDefined(typeof(NonSerializedAttribute), false))
-                {
-                    fields.Add(field);
-                }
-            }
-        }
-        return fields;
-    }
-
-    // Fields of a base class are named after it, so that same-named private fields don't collide
-    private static string GetFieldKey(Type type, FieldInfo field)
-    {
-        return field.DeclaringType == type ? field.Name : field.DeclaringType.Name + "." + field.Name;
     }
 
     #endregion

@@ -101,15 +101,19 @@ public static class GameDataHelper
     #endregion //Directions
 
     #region Tiles
+    // Tiles covered along x and y
+    static TileCoordinates GetSpan(int width, int height, DirectionEnum direction)
+    {
+        return IsHorizontal(direction) ? new TileCoordinates(height, width) : new TileCoordinates(width, height);
+    }
+
     public static List<TileCoordinates> GetOccupiedTilesAtCoordAndDirection(int width, int height, TileCoordinates coordinates, DirectionEnum direction)
     {
-        bool isHorizontal = IsHorizontal(direction);
-        int sizeX = isHorizontal ? height : width;
-        int sizeY = isHorizontal ? width : height;
+        TileCoordinates span = GetSpan(width, height, direction);
         List<TileCoordinates> tiles = new List<TileCoordinates>();
-        for (int i = 0; i < sizeX; ++i)
+        for (int i = 0; i < span.x; ++i)
         {
-            for (int j = 0; j < sizeY; ++j)
+            for (int j = 0; j < span.y; ++j)
             {
                 tiles.Add(new TileCoordinates(coordinates.x + i, coordinates.y + j));
             }
@@ -119,7 +123,7 @@ public static class GameDataHelper
 
     public static bool ExistsAreaIntersection(List<TileCoordinates> area1, List<TileCoordinates> area2)
     {
-        return area1 != null && area2 != null && area1.Any(t => area2.Contains(t));
+        return area1.Any(t => area2.Contains(t));
     }
 
     // The shapes below include the center tile
@@ -174,19 +178,15 @@ public static class GameDataHelper
     // Center of a width x height body whose lowest-left tile is at coordinates
     public static Vector3 GetTiledItemPositionAtCoordAndDirection(int width, int height, TileCoordinates coordinates, DirectionEnum direction)
     {
-        bool isHorizontal = IsHorizontal(direction);
-        int sizeX = isHorizontal ? height : width;
-        int sizeY = isHorizontal ? width : height;
-        return new Vector3(coordinates.x + (sizeX - 1) * 0.5f, coordinates.y + (sizeY - 1) * 0.5f, 0f);
+        TileCoordinates span = GetSpan(width, height, direction);
+        return new Vector3(coordinates.x + (span.x - 1) * 0.5f, coordinates.y + (span.y - 1) * 0.5f, 0f);
     }
 
     // Top-right corner of the body, relative to its center
     public static Vector3 GetBadgeLocalPositionFromTiledItem(TiledItem item)
     {
-        bool isHorizontal = IsHorizontal(item.Direction);
-        int sizeX = isHorizontal ? item.Height : item.Width;
-        int sizeY = isHorizontal ? item.Width : item.Height;
-        return new Vector3(sizeX * 0.5f - 0.2f, sizeY * 0.5f - 0.2f, 0f);
+        TileCoordinates span = GetSpan(item.Width, item.Height, item.Direction);
+        return new Vector3(span.x * 0.5f - 0.2f, span.y * 0.5f - 0.2f, 0f);
     }
 
     public static GameObject CreateGameObjectWithSprite(Sprite sprite, string name, string sortingLayerName, int sortingOrder)

@@ -68,12 +68,7 @@ public static class SaveGameHelper
 
             if (container == SaveGameContainer.File)
             {
-                // written aside then moved, so that a failed write leaves the previous save whole
-                string path = GetFilePath(filenameOrKey);
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
-                string tempPath = path + ".tmp";
-                File.WriteAllBytes(tempPath, bytes ?? Encoding.UTF8.GetBytes(json));
-                File.Move(tempPath, path, true);
+                File.WriteAllBytes(GetFilePath(filenameOrKey), bytes ?? Encoding.UTF8.GetBytes(json));
             }
             else
             {

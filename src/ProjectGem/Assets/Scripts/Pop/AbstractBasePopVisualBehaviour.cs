@@ -4,8 +4,8 @@ using UnityEngine;
 // Pop of a pool's thing: hidden until the pool is entered, revealed, hidden again when the pool is left
 public abstract class AbstractBasePopVisualBehaviour : MonoBehaviour
 {
-    public float EnterPoolDuration = 1f;
-    public float ExitPoolDuration = 0.6f;
+    private const float ENTER_POOL_DURATION = 1f;
+    private const float EXIT_POOL_DURATION = 0.6f;
 
     public virtual void Init()
     {
@@ -18,12 +18,12 @@ public abstract class AbstractBasePopVisualBehaviour : MonoBehaviour
 
     public virtual void AnimateOnEnterPool()
     {
-        FadeTo(1f, EnterPoolDuration);
+        FadeTo(1f, ENTER_POOL_DURATION);
     }
 
     public virtual void AnimateOnExitPool()
     {
-        FadeTo(0f, ExitPoolDuration);
+        FadeTo(0f, EXIT_POOL_DURATION);
     }
 
     private void FadeTo(float alpha, float duration)

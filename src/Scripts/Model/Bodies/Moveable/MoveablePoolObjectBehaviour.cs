@@ -54,7 +54,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
         yield return MoveableController.GlobalTransform.DOLocalMove(dest, MoveDuration).SetEase(Ease.InOutExpo).WaitForCompletion();
     }
 
-    protected virtual IEnumerator DoWaitAnimationStayPut()
+    private IEnumerator DoWaitAnimationStayPut()
     {
         MoveableController.GlobalTransform.DOKill();
 
@@ -63,7 +63,7 @@ public class MoveablePoolObjectBehaviour : AbstractMoveableAIBaseBehaviour
     }
 
     // A quarter of the way to the forecast, and back
-    protected virtual IEnumerator DoWaitAnimationBounceBack()
+    private IEnumerator DoWaitAnimationBounceBack()
     {
         MoveableController.GlobalTransform.DOKill();
 

@@ -6,8 +6,8 @@ using UnityEngine;
 // straight on, and the turns it attempts, in order, when a step fails.
 public abstract class PathFindingBaseBehaviour : MonoBehaviour
 {
-    [Tooltip("Turns attempted in order, from the blocked direction, when a step fails")]
-    public DirectionComparisonEnum[] TurnsOnObstacle = new DirectionComparisonEnum[]
+    // Turns attempted in order, from the blocked direction, when a step fails
+    private static readonly DirectionComparisonEnum[] _turnsOnObstacle =
     {
         DirectionComparisonEnum.Reverse,
         DirectionComparisonEnum.ClockWise,
@@ -22,24 +22,24 @@ public abstract class PathFindingBaseBehaviour : MonoBehaviour
     [SerializeField]
     private int _nbAttemptedTurns;
 
-    public virtual DirectionEnum GetAutoNextDirection(int currentMove, DirectionEnum currentDirection)
+    public DirectionEnum GetAutoNextDirection(int currentMove, DirectionEnum currentDirection)
     {
         _nbAttemptedTurns = 0;
         return currentDirection;
     }
 
     // Once every turn is attempted, the blocked direction again (already attempted: the moveable stays put)
-    public virtual DirectionEnum GetAutoNextDirectionWhenFailedToMoveInDirection(int currentMove, DirectionEnum failedDirection)
+    public DirectionEnum GetAutoNextDirectionWhenFailedToMoveInDirection(int currentMove, DirectionEnum failedDirection)
     {
         if (_nbAttemptedTurns == 0)
         {
             _blockedDirection = failedDirection;
         }
-        if (_nbAttemptedTurns >= TurnsOnObstacle.Length)
+        if (_nbAttemptedTurns >= _turnsOnObstacle.Length)
         {
             return _blockedDirection;
         }
-        return GameDataHelper.TransformDirection(_blockedDirection, TurnsOnObstacle[_nbAttemptedTurns++]);
+        return GameDataHelper.TransformDirection(_blockedDirection, _turnsOnObstacle[_nbAttemptedTurns++]);
     }
 
     // A body of several tiles turning a quarter pivots on its front tiles (existsAlternative), or on its back ones (forceAlternative)

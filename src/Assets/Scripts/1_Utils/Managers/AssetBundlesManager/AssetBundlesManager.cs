@@ -24,7 +24,7 @@ public static class AssetBundlesManager
     // 1 for the default variant (and before boot)
     public static float ScaleFactor
     {
-        get { return GetVariant() == SD_VARIANT_NAME ? SD_SCALE_FACTOR : 1f; }
+        get { return _variant == SD_VARIANT_NAME ? SD_SCALE_FACTOR : 1f; }
     }
 
     #endregion
@@ -46,29 +46,16 @@ public static class AssetBundlesManager
             return;
         }
 
-        string path = Path.Combine(Application.streamingAssetsPath, bundleName + "." + GetVariant());
-        AssetBundle bundle = AssetBundle.LoadFromFile(path);
-        if (bundle == null)
-        {
-            DebugHelper.LogError("Can't load asset bundle " + path);
-            return;
-        }
-        _bundles[bundleName] = bundle;
+        _bundles[bundleName] = AssetBundle.LoadFromFile(Path.Combine(Application.streamingAssetsPath, bundleName + "." + _variant));
     }
 
     public static bool HasLoadedBundle(string bundleName)
     {
-        AssetBundle bundle;
-        return _bundles.TryGetValue(bundleName, out bundle) && bundle != null;
+        return _bundles.ContainsKey(bundleName);
     }
 
-    // null until the settings are there
     public static string GetVariant()
     {
-        if (_variant == null && ScriptableObjectsManager.Settings != null)
-        {
-            _variant = ChooseVariant();
-        }
         return _variant;
     }
 
@@ -76,10 +63,7 @@ public static class AssetBundlesManager
     public static AssetBundle Get(string bundleName)
     {
         LoadBundle(bundleName);
-
-        AssetBundle bundle;
-        _bundles.TryGetValue(bundleName, out bundle);
-        return bundle;
+        return _bundles[bundleName];
     }
 
     // On pause and quit; what was loaded from the bundles stays in use
@@ -87,10 +71,7 @@ public static class AssetBundlesManager
     {
         foreach (AssetBundle bundle in _bundles.Values)
         {
-            if (bundle != null)
-            {
-                bundle.Unload(false);
-            }
+            bundle.Unload(false);
         }
         _bundles.Clear();
     }

@@ -71,14 +71,7 @@ public class AchievementsManager : MonoBehaviour
         StoreManager.DisplayAchievementsList();
 
         AchievementsListPanel listPanel = FindObjectOfType<AchievementsListPanel>(true);
-        if (listPanel != null)
-        {
-            listPanel.Show(this);
-        }
-        else
-        {
-            DebugHelper.LogWarning("No AchievementsListPanel in the scene");
-        }
+        listPanel.Show(this);
     }
 
     // Chapter_I -> "Chapter I"

@@ -32,11 +32,6 @@ public class MultipleSpritesController : MonoBehaviour
     // Next frame of the current frame's sequence, looping; shown at once, at the start of the move that lasts duration
     public void GoToNextSprite(float duration)
     {
-        if (!HasFrames())
-        {
-            return;
-        }
-
         StopSequence();
         int sequence = Data[_currentIndex].Sequence;
         for (int i = 1; i <= Data.Length; i++)
@@ -53,37 +48,13 @@ public class MultipleSpritesController : MonoBehaviour
     // Plays the frames of a sequence evenly over duration, and stays on its last one
     public void PlaySequence(int sequenceIndex, float duration)
     {
-        if (!HasFrames())
-        {
-            return;
-        }
-
         StopSequence();
-        if (isActiveAndEnabled && duration > 0f)
-        {
-            _sequenceCoroutine = StartCoroutine(DoPlaySequence(sequenceIndex, duration));
-        }
-        else
-        {
-            for (int i = 0; i < Data.Length; i++)
-            {
-                if (Data[i].Sequence == sequenceIndex)
-                {
-                    ShowFrame(i);
-                }
-            }
-        }
+        _sequenceCoroutine = StartCoroutine(DoPlaySequence(sequenceIndex, duration));
     }
 
     // Shows one frame and stays on it (duration: that of the move it goes with)
     public void ForceCurrentsprite(int spriteIndex, float duration = 0)
     {
-        if (!HasFrames() || spriteIndex < 0 || spriteIndex >= Data.Length)
-        {
-            DebugHelper.LogWarning("No sprite " + spriteIndex + " in " + name);
-            return;
-        }
-
         StopSequence();
         ShowFrame(spriteIndex);
     }
@@ -93,11 +64,6 @@ public class MultipleSpritesController : MonoBehaviour
 
 
     #region Private methods
-
-    private bool HasFrames()
-    {
-        return Data != null && Data.Length > 0;
-    }
 
     private void StopSequence()
     {

@@ -24,7 +24,7 @@ public abstract class GenericTiledItemController<T> : MonoBehaviour where T : Ti
     // The instantiated prefab, moved on the layer
     public Transform GlobalTransform
     {
-        get { return _itemGameObject != null ? _itemGameObject.transform : null; }
+        get { return _itemGameObject.transform; }
     }
 
     // What faces the direction
@@ -35,7 +35,7 @@ public abstract class GenericTiledItemController<T> : MonoBehaviour where T : Ti
 
     public SpriteRenderer SpriteRenderer
     {
-        get { return SpritesTransform != null ? SpritesTransform.GetComponentInChildren<SpriteRenderer>() : null; }
+        get { return SpritesTransform.GetComponentInChildren<SpriteRenderer>(); }
     }
 
     public WaterShadesController WaterShadesController
@@ -161,13 +161,8 @@ public abstract class GenericTiledItemController<T> : MonoBehaviour where T : Ti
         return Item.GetOccupiedTiles();
     }
 
-    // No coordinates (impossible move): a tile out of any pool
     public List<TileCoordinates> GetOccupiedTilesAtCoordAndDirection(TileCoordinates someCoordinates, DirectionEnum someDirection)
     {
-        if (someCoordinates == null)
-        {
-            return new List<TileCoordinates> { new TileCoordinates(-1, -1) };
-        }
         return GameDataHelper.GetOccupiedTilesAtCoordAndDirection(Item.Width, Item.Height, someCoordinates, someDirection);
     }
     #endregion
@@ -201,24 +196,22 @@ public abstract class GenericTiledItemController<T> : MonoBehaviour where T : Ti
     #region Highlight
     public virtual void StartHighlight()
     {
-        SpriteRenderer spriteRenderer = SpriteRenderer;
-        if (!_isHighlighted && spriteRenderer != null)
+        if (!_isHighlighted)
         {
             _isHighlighted = true;
-            spriteRenderer.DOKill();
-            spriteRenderer.DOFade(0.5f, 0.4f).SetLoops(-1, LoopType.Yoyo);
+            SpriteRenderer.DOKill();
+            SpriteRenderer.DOFade(0.5f, 0.4f).SetLoops(-1, LoopType.Yoyo);
         }
     }
 
     public virtual void StopHighlight()
     {
-        SpriteRenderer spriteRenderer = SpriteRenderer;
-        if (_isHighlighted && spriteRenderer != null)
+        if (_isHighlighted)
         {
-            spriteRenderer.DOKill();
-            spriteRenderer.SetAlpha(1f);
+            _isHighlighted = false;
+            SpriteRenderer.DOKill();
+            SpriteRenderer.SetAlpha(1f);
         }
-        _isHighlighted = false;
     }
     #endregion
 }

@@ -29,11 +29,7 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
     #region Properties
     public override Transform SpritesTransform
     {
-        get
-        {
-            Transform sprites = GlobalTransform.Find("Sprites");
-            return sprites != null ? sprites : GlobalTransform;
-        }
+        get { return GlobalTransform.Find("Sprites"); }
     }
 
     public SpriteRenderer MainSpriteRenderer
@@ -101,18 +97,13 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
         Item.LoadMovingValues(moveBehaviour != null ? moveBehaviour.NbMovesPerTurnByDefault : 0, preserveExistingValues ? Item.NbCompletedMoves : 0, true);
         Item.LoadMolusEffectReceiverValues(true, true);
 
-        if (PopBehaviour != null)
-        {
-            PopBehaviour.SetCharacterController(this);
-        }
+        PopBehaviour.SetCharacterController(this);
+        // emitters have no water shades
         if (WaterShadesController != null)
         {
             WaterShadesController.SetupFromIWaterShadeable(this);
         }
-        if (BadgeController != null)
-        {
-            BadgeController.SetupFromCharacterController(this);
-        }
+        BadgeController.SetupFromCharacterController(this);
         UpdateBadge();
     }
 
@@ -140,10 +131,7 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
         Item.Width = 1;
         Item.Height = 1;
         InstanciateItemGameObject();
-        if (MainSpriteRenderer != null)
-        {
-            MainSpriteRenderer.sortingOrder = Item.SortingOrder;
-        }
+        MainSpriteRenderer.sortingOrder = Item.SortingOrder;
         PlaceItemGameObject();
     }
     #endregion
@@ -190,18 +178,14 @@ public abstract class CharacterBaseController : GenericTiledItemController<Chara
     // Turns left to wait
     protected void UpdateBadge()
     {
-        CharacterBadgeController badgeController = BadgeController;
-        if (badgeController != null)
-        {
-            badgeController.UpdateBadge(Item.SkipXTurns + Math.Max(0, Item.SkipXTurnsMolusEffectOffset));
-        }
+        BadgeController.UpdateBadge(Item.SkipXTurns + Math.Max(0, Item.SkipXTurnsMolusEffectOffset));
     }
     #endregion
 
     #region Molus Effect
     public bool CanApplyMolusEffectOfMolus(MolusBaseBehaviour molus)
     {
-        return Item.CanReceiveMolus && molus != null && molus.MolusEffectBehaviour != null && MolusEffectReceiverVisualBehaviour != null;
+        return Item.CanReceiveMolus && molus.MolusEffectBehaviour != null && MolusEffectReceiverVisualBehaviour != null;
     }
 
     // A copy of the molus's effect replaces the active one; receiverIsMoving: this turn is not counted down

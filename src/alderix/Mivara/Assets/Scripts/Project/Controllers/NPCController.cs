@@ -147,7 +147,7 @@ public class NPCController : CharacterBaseController, IMoveableNPCController
 
     public PoolObjectController GetRegisteredEmittedIfAny()
     {
-        return _registeredEmitted != null ? _registeredEmitted : null;
+        return _registeredEmitted;
     }
 
     public void RewireRegisteredEmitted(PoolObjectController emitted)

@@ -23,7 +23,7 @@ public class PoolObjectController : GenericTiledItemController<PoolObject>, IMov
 
     public Sprite MolusSprite
     {
-        get { return SpriteRenderer != null ? SpriteRenderer.sprite : null; }
+        get { return SpriteRenderer.sprite; }
     }
 
     public AbstractPoolObjectPopVisualBehaviour PopBehaviour
@@ -55,14 +55,8 @@ public class PoolObjectController : GenericTiledItemController<PoolObject>, IMov
         {
             MolusBehaviour.PoolObjectController = this;
         }
-        if (PopBehaviour != null)
-        {
-            PopBehaviour.SetPoolObjectController(this);
-        }
-        if (WaterShadesController != null)
-        {
-            WaterShadesController.SetupFromIWaterShadeable(this);
-        }
+        PopBehaviour.SetPoolObjectController(this);
+        WaterShadesController.SetupFromIWaterShadeable(this);
 
         MoveablePoolObjectBehaviour moveBehaviour = _itemGameObject.SafeGetComponent<MoveablePoolObjectBehaviour>(false);
         Item.LoadMovingValues(moveBehaviour != null ? moveBehaviour.NbMovesPerTurnByDefault : 0, preserveExistingValues ? Item.NbCompletedMoves : 0, true);
