@@ -17,7 +17,7 @@ public class SettingsSoundTests
     #region Settings
 
     [Fact]
-    public void TogglesSetTheVolumesAtOnceAndAreSavedWhenThePanelCloses()
+    public void TogglesSetTheVolumesAtOnceAndAreSavedWhenThePanelClosesOrTheGameQuits()
     {
         string dataDir;
         using (var game = LevelSelect())
@@ -46,6 +46,12 @@ public class SettingsSoundTests
             Assert.Equal(new[] { 0f, 0f, 0f }, new[] { Volume(Music), Volume(Fx), Volume(Ambience) });
             Assert.Equal(new[] { false, false, true }, new[] { "MusicButton", "SoundsButton", "FullscreenButton" }.Select(n => GameObject.Find(n).GetComponent<Toggle>().isOn));
             Assert.Equal("MusicOff", GameObject.Find("MusicButton").GetComponent<Image>().sprite.name);
+            game.Run("click MusicButton", "quit");
+        }
+
+        using (new TestGame(dataDir).Run("wait 3"))
+        {
+            Assert.Equal(new[] { 1f, 0f }, new[] { UserDataManager.UserPreferences.MusicVolume, UserDataManager.UserPreferences.SoundsVolume });
         }
     }
 

@@ -40,7 +40,6 @@ namespace UnityEngine
         public static void SetKey(KeyCode key, bool down) => Input.Set(key, down);
         public static void SetMouseButton(int button, bool down) => Input.Set(KeyCode.Mouse0 + button, down);
         public static void SetMousePosition(Vector3 screenPos) => Input.mousePosition = screenPos;
-        public static void SetTouches(params Touch[] touches) => Input.SetTouches(touches);
 
         public static void Step()
         {
@@ -91,6 +90,7 @@ namespace UnityEngine
             if (QuitRequested) return;
             foreach (MonoBehaviour b in Running()) b.Send(Msg.OnApplicationQuit);
             QuitRequested = true;
+            DestroyAll();
         }
 
         public static void Pause(bool paused)
@@ -101,7 +101,7 @@ namespace UnityEngine
         // A fresh world: every object destroyed (assets and DontDestroyOnLoad ones too); registered scenes stay.
         public static void Reset()
         {
-            foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && go._t._parent == null) go.DestroyNow();
+            DestroyAll();
             _objects.Clear();
             _behaviours.Clear();
             Object._world++;
@@ -128,6 +128,12 @@ namespace UnityEngine
             {
                 if (b._onEnabled && !b._destroyed) b.Send(msg);
             }
+        }
+
+        // Every object destroyed, as Unity's quit does: OnDisable, then OnDestroy.
+        private static void DestroyAll()
+        {
+            foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && go._t._parent == null) go.DestroyNow();
         }
 
         private static List<MonoBehaviour> Running() => _behaviours.FindAll(b => !b._destroyed && b._awoken && b._go.Live);

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, touches as set by EngineHost for each frame), KeyCode, Touch.
+// Stand-in for the Unity engine (UnityEngine): Input (keys, mouse, as set by EngineHost for each frame; no touches on this machine), KeyCode, Touch.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -6,7 +6,7 @@ namespace UnityEngine
     public static class Input
     {
         private static readonly HashSet<KeyCode> Next = new HashSet<KeyCode>(), Now = new HashSet<KeyCode>(), Before = new HashSet<KeyCode>();
-        private static Touch[] _touches = new Touch[0];
+        private static readonly Touch[] _touches = new Touch[0];
 
         public static Vector3 mousePosition { get; internal set; }
         public static int touchCount => _touches.Length;
@@ -21,7 +21,6 @@ namespace UnityEngine
         public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 
         internal static void Set(KeyCode key, bool down) { if (down) Next.Add(key); else Next.Remove(key); }
-        internal static void SetTouches(Touch[] touches) => _touches = touches ?? new Touch[0];
 
         // A new frame: what the host set becomes the current state; the previous one gives the down/up edges.
         internal static void NextFrame()
@@ -37,7 +36,6 @@ namespace UnityEngine
             Next.Clear();
             Now.Clear();
             Before.Clear();
-            _touches = new Touch[0];
             mousePosition = Vector3.zero;
         }
     }

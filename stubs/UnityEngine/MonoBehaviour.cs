@@ -18,7 +18,6 @@ namespace UnityEngine
         public Coroutine StartCoroutine(IEnumerator routine) => Coroutine.Start(this, routine);
         public void StopCoroutine(IEnumerator routine) => Coroutine.StopAll(this, routine);
         public void StopCoroutine(Coroutine routine) { if (routine != null && routine._owner == this) routine.Stop(); }
-        public void StopAllCoroutines() => Coroutine.StopAll(this, null);
 
         // A message is the most derived instance method of that name (any access), looked up once per type.
         internal object Send(Msg msg, params object[] args)
