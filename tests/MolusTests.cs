@@ -25,6 +25,9 @@ public class MolusTests
     {
         using (var game = PlayLevel(1, 4))
         {
+            // an empty slot at the start: refused
+            game.Run("click [Empty Bag Slot]");
+            Assert.DoesNotContain("Exception", game.Log);
             game.Run(Moves("UpArrow", "RightArrow", "RightArrow"));
             Assert.Equal(new[] { "Molus_TargetFreeze", "Molus_TargetPermaFreeze", "Molus_DipNet" }, Slots().Select(s => s.MolusImage.sprite.name));
 

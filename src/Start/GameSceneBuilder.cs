@@ -246,7 +246,7 @@ public static class GameSceneBuilder
         // A bag slot: its turning background, the molus picture and the uses badge
         _bagSlotPrefab = EngineHost.NewPrefab("BagSlot");
         _bagSlotPrefab.AddComponent<RectTransform>();
-        _bagSlotPrefab.AddComponent<Button>();
+        _bagSlotPrefab.AddComponent<Button>().interactable = false;
         BagItemController slot = _bagSlotPrefab.AddComponent<BagItemController>();
         slot.BackgroundImageTransform = BuildHelper.UIChild(_bagSlotPrefab, "SlotBackground").transform;
         slot.MolusImage = BuildHelper.UIChild(_bagSlotPrefab, "MolusImage").AddComponent<Image>();
