@@ -31,6 +31,7 @@ public class GameSceneTests
             Assert.Equal(new Vector2(3, 3), (Vector2)Camera.main.transform.position);
             Assert.Equal(1f, Hero.SpritesTransform.GetComponent<SpriteRenderer>().color.a);
             Assert.Equal(1f, GameObject.Find("TutorialArrow(Clone)").GetComponent<SpriteRenderer>().color.a);
+            Assert.Equal(new Vector2(3, 2), (Vector2)GameObject.Find("TutorialArrow(Clone)").transform.position);
 
             game.Run("key UpArrow", "wait 3");
             Assert.Equal("(3,2)", Hero.CurrentCoordinates.ToString());

@@ -44,7 +44,8 @@ public class GoalsTests
         {
             game.Run(Moves(Enumerable.Repeat("RightArrow", 7).ToArray()));
             Assert.Equal(chapter == 1, GameObject.Find("InfoNextButton") != null);
-            Assert.Equal(chapter == 1 ? "II" : "III", Label("NextChapterText"));
+            // the next chapter's number after a chapter's last level only (2-1), none mid-chapter (1-2)
+            Assert.Equal(chapter == 1 ? null : "III", GameObject.Find("NextChapterText")?.GetComponent<Text>().text);
             Image win = GameObject.Find("AnimationWin").GetComponent<Image>();
             string frame = win.sprite.name;
             game.Run("wait 1.5");

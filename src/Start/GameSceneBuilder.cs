@@ -186,9 +186,13 @@ public static class GameSceneBuilder
     {
         GameObject panel = Group(canvas, "InfoPanel");
         InfoPanel info = panel.AddComponent<InfoPanel>();
-        // The next chapter's number, and a post-game objective row (a stub: hidden)
-        GameObject nextChapter = BuildHelper.UIChild(panel, "NextChapterPanel");
-        nextChapter.AddComponent<NextChapterNumberDisplay>().NextChapterText = BuildHelper.TextChild(nextChapter, "NextChapterText");
+        // The next chapter's number, after a chapter's last level when a next chapter exists, and a post-game objective row (a stub: hidden)
+        int chapter = UserDataManager.CurrentChapter;
+        if (UserDataManager.CurrentLevel == UserDataManager.GetNumberOfLevelsInChapter(chapter) && chapter < AssetsBuilder.Settings.NbChapters)
+        {
+            GameObject nextChapter = BuildHelper.UIChild(panel, "NextChapterPanel");
+            nextChapter.AddComponent<NextChapterNumberDisplay>().NextChapterText = BuildHelper.TextChild(nextChapter, "NextChapterText");
+        }
         GameObject objectiveRow = BuildHelper.UIChild(panel, "ObjectiveContainerPanel");
         objectiveRow.AddComponent<CanvasGroup>();
         objectiveRow.AddComponent<ObjectiveContainerPanel>();

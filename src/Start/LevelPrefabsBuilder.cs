@@ -61,6 +61,8 @@ public static class LevelPrefabsBuilder
         library.ThrowableSmallTrail = SpritePrefab("ThrowableSmallTrail");
         library.TutorialArrow = SpritePrefab("TutorialArrow", true);
         library.TutorialArrow.AddComponent<ObjectBumpEffect>();
+        // Shown on 1-1 only, where it stays: on the tile of its first move, in front of the hero
+        library.TutorialArrow.transform.position = new Vector3(3f, 2f, 0f);
         library.MolusTutorialArrow = EngineHost.NewPrefab("MolusTutorialArrow");
         library.MolusTutorialArrow.AddComponent<RectTransform>();
         BuildHelper.ImageChild(library.MolusTutorialArrow, "Arrow", "MolusTutorialArrow");
