@@ -90,7 +90,8 @@ namespace UnityEngine
             if (QuitRequested) return;
             foreach (MonoBehaviour b in Running()) b.Send(Msg.OnApplicationQuit);
             QuitRequested = true;
-            DestroyAll();
+            // then every loaded object is destroyed, as Unity's quit does: OnDisable, then OnDestroy
+            foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && go._t._parent == null) go.DestroyNow();
         }
 
         public static void Pause(bool paused)
@@ -98,10 +99,10 @@ namespace UnityEngine
             foreach (MonoBehaviour b in Running()) b.Send(Msg.OnApplicationPause, paused);
         }
 
-        // A fresh world: every object destroyed (assets and DontDestroyOnLoad ones too); registered scenes stay.
+        // A fresh world, as a new process starts: the old world's objects (assets and DontDestroyOnLoad ones too) are dropped
+        // without a message, and equal null from now on; registered scenes stay.
         public static void Reset()
         {
-            DestroyAll();
             _objects.Clear();
             _behaviours.Clear();
             Object._world++;
@@ -128,12 +129,6 @@ namespace UnityEngine
             {
                 if (b._onEnabled && !b._destroyed) b.Send(msg);
             }
-        }
-
-        // Every object destroyed, as Unity's quit does: OnDisable, then OnDestroy.
-        private static void DestroyAll()
-        {
-            foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && go._t._parent == null) go.DestroyNow();
         }
 
         private static List<MonoBehaviour> Running() => _behaviours.FindAll(b => !b._destroyed && b._awoken && b._go.Live);
