@@ -35,6 +35,9 @@ public class MolusTests
             Assert.Equal("BagIsFull", GameObject.Find("SpriteOverall(Clone)").GetComponent<SpriteRenderer>().sprite.name);
             Assert.DoesNotContain(Manager.FloatingObjectControllers[1], o => o.Item.SpriteName == "Molus_WaterGun");
             Assert.DoesNotContain(Slots(), s => s.MolusImage.sprite.name == "Molus_WaterGun");
+            // the water gun left behind is not kept in the pool
+            game.Run("wait 3");
+            Assert.Null(GameObject.Find("MolusTargetWaterGunPrefab"));
         }
     }
 
@@ -61,6 +64,10 @@ public class MolusTests
             Assert.Equal(3, Slots().Count(s => !s.IsEmpty));
             game.Run(Moves("RightArrow"));
             Assert.Equal("(4,3)", Hero.CurrentCoordinates.ToString());
+            // after the selection, the slots' backgrounds turn again on the player's turn
+            float angle = Slots()[0].BackgroundImageTransform.localEulerAngles.z;
+            game.Run("wait 0.5");
+            Assert.NotEqual(angle, Slots()[0].BackgroundImageTransform.localEulerAngles.z);
         }
     }
 

@@ -87,6 +87,12 @@ public class SettingsSoundTests
             EventSystem.current.SetSelectedGameObject(GameObject.Find("SoundsButton"));
             game.Run("wait 0.3");
             Assert.Equal(new[] { 180f, 216f }, new[] { Size("MusicButton").x, Size("SoundsButton").x }.Select(x => (float)Math.Round(x)));
+            // closed, then opened again on the same button (selected as the panel opens, with a joystick): enlarged again
+            game.Run("click SettingsBackground", "wait 0.5");
+            GameObject.Find("SettingsButton").GetComponent<Button>().onClick.Invoke();
+            EventSystem.current.SetSelectedGameObject(GameObject.Find("SoundsButton"));
+            game.Run("wait 0.5");
+            Assert.Equal(216f, Size("SoundsButton").x, 3);
         }
     }
 
@@ -142,9 +148,10 @@ public class SettingsSoundTests
         }
     }
 
-    // The first attempt comes at boot (the last one is long past), the next one a quarter of an hour later
+    // The first attempt comes at boot (the last one is long past), the next one a quarter of an hour later;
+    // on a machine too slow for it, the failed attempt stays counted when the quality drops back
     [Fact]
-    public void ThePeriodicAttemptRaisesTheQuality()
+    public void ThePeriodicAttemptRaisesTheQualityAndCountsItsFailures()
     {
         using (var game = LevelSelect(SavedQuality(3, 0)))
         {
@@ -154,6 +161,12 @@ public class SettingsSoundTests
             Assert.Equal(5, SettingsManager.Instance.CurrentQualityLevel);
             Assert.Equal(5, UserDataManager.UserPreferences.AutosettingsLevel);
             Assert.True(Camera.main.GetComponent<Vignette>().enabled);
+        }
+
+        using (new TestGame(ReturningPlayer(SavedQuality(4, 0))).Run("fps 20", "wait 8"))
+        {
+            Assert.Equal(4, SettingsManager.Instance.CurrentQualityLevel);
+            Assert.Equal(1, UserDataManager.UserPreferences.AutosettingsNbChecks);
         }
     }
 

@@ -51,7 +51,8 @@ public static class LevelPrefabsBuilder
         // (the one-shot ones go when they are over; the speed one goes with its effect)
         library.DrownParticleSystem = Particles("DrownParticleSystem", true);
         library.FightParticleSystem = Particles("FightParticleSystem", true);
-        BuildHelper.SpriteChild(library.FightParticleSystem, "Star").gameObject.AddComponent<SpiralInverseMovement>();
+        // the star spins 2 degrees a frame at 60 frames a second
+        BuildHelper.SpriteChild(library.FightParticleSystem, "Star").gameObject.AddComponent<SpiralInverseMovement>().LocalRotationSpeed = 120f;
         library.SpeedParticleSystem = Particles("SpeedParticleSystem", false);
         library.RicochetParticleSystem = Particles("RicochetParticleSystem", true);
         library.ImpactParticleSystem = Particles("ImpactParticleSystem", true);

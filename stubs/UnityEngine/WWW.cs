@@ -1,10 +1,10 @@
-// Stand-in for the Unity engine (UnityEngine): WWW, reading a local file (a path or a file:// URL) at once.
+// Stand-in for the Unity engine (UnityEngine): WWW, reading a local file (a path or a file:// URL) at once (nothing is held to dispose).
 using System;
 using System.IO;
 
 namespace UnityEngine
 {
-    public class WWW : CustomYieldInstruction
+    public class WWW : CustomYieldInstruction, IDisposable
     {
         public WWW(string url)
         {
@@ -21,5 +21,7 @@ namespace UnityEngine
         public string text { get; } = "";
         public string error { get; }
         public override bool keepWaiting => false;
+
+        public void Dispose() { }
     }
 }

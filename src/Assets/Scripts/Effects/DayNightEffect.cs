@@ -51,6 +51,7 @@ public class DayNightEffect : MonoBehaviour {
 
         // Invert furute values when we reach day or night limits
         if (_currentShaderHour >= 24 || _currentShaderHour <= 0) {
+            _currentShaderHour = Mathf.Clamp(_currentShaderHour, 0, 24);
             _isGoingForward = !_isGoingForward;
         }
     }

@@ -25,7 +25,7 @@ public class SpiralInverseMovement : MonoBehaviour {
             var yPosition = _distance * Mathf.Sin(Mathf.Deg2Rad * _angle);
         
             transform.localPosition = new Vector3(xPosition, yPosition, 0);
-            transform.Rotate(0, 0, LocalRotationSpeed);
+            transform.Rotate(0, 0, Time.deltaTime * LocalRotationSpeed);
         }
     }
 }

@@ -56,8 +56,9 @@ public class WeatherManager : MonoBehaviour
     private IEnumerator CycleEffect()
     {
         yield return new WaitForSeconds(UpdateFrequency / 2);
-        while (isActiveAndEnabled && UserDataManager.UserPreferences.AreEnvironementEffectsEnabled)
+        while (isActiveAndEnabled)
         {
+            yield return new WaitUntil(() => UserDataManager.UserPreferences.AreEnvironementEffectsEnabled);
             float randomNumber = UnityEngine.Random.value;
 
             switch (UserDataManager.CurrentLevelEnvironment)

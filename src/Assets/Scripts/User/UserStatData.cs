@@ -118,6 +118,7 @@ public class UserStatData
         if (_hasUnsavedChanges)
         {
             bool saveCheck = SaveGameHelper.Save(this , ScriptableObjectsManager.Settings.UserStatDataFormat , ScriptableObjectsManager.Settings.UserStatDataContainer , ScriptableObjectsManager.Settings.UserStatDataFilenameOrKey);
+            _hasUnsavedChanges = false;
             if (!saveCheck)
             {
                 DebugHelper.LogError("Error while saving user data. They have been reseted.");

@@ -1722,6 +1722,10 @@ public class GameManager : MonoBehaviour
                             if (poolObject.MolusBehaviour.ActivationTrigger == MolusActivationTriggerEnum.ByPlayerManualActivation)
                             {
                                 AddMolusToInventory(poolObject);
+                                if (!_activableMoluses.Contains(poolObject))
+                                {
+                                    StartCoroutine(DoWaitDestroyPoolObjectAfterDepop(depopCoroutine, poolObject));
+                                }
                             } else
                             {
                                 yield return StartCoroutine(DoWaitHeroActivateMolus(poolObject, true));

@@ -80,10 +80,10 @@ public class CharacterBadgeController : MonoBehaviour
         }
         else
         {
+            _lastKnownBadgeValue.Empty();
             if (_badgeWithFont.activeInHierarchy)
             {
                 _badgeWithFont.SetActive(false);
-                _lastKnownBadgeValue.Empty();
                 _textMesh.text = "0";
             }
         }

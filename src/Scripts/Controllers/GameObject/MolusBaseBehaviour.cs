@@ -150,7 +150,7 @@ public class MolusBaseBehaviour : MonoBehaviour
   {
     List<YieldInstruction> coroutinesToWait = new List<YieldInstruction>();
 
-    foreach (NPCController npcController in targets)
+    foreach (NPCController npcController in targets ?? new List<NPCController>())
     {
       coroutinesToWait.Add(StartCoroutine(npcController.DoWaitReceiveMolus(this, targetsAreMoving)));
     }

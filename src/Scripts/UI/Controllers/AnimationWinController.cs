@@ -12,9 +12,13 @@ public class AnimationWinController : MonoBehaviour
 
     public Vector3 AutoMove = new Vector3(10f, 10f, 0f);
 
+    private Coroutine _cycleUpdateCoroutine;
+    private Vector3 _startLocalPosition;
+
     void OnEnable()
     {
-        StartCoroutine(CycleUpdate());
+        _cycleUpdateCoroutine = StartCoroutine(CycleUpdate());
+        _startLocalPosition = this.transform.localPosition;
 
         this.transform.DOBlendableLocalMoveBy(new Vector3(AutoMove.x, 0f, 0f), 0.9f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Yoyo);
         this.transform.DOBlendableLocalMoveBy(new Vector3(0f, AutoMove.y, 0f), 1.1f).SetEase(Ease.InOutCubic).SetLoops(-1, LoopType.Yoyo);
@@ -22,7 +26,9 @@ public class AnimationWinController : MonoBehaviour
 
     void OnDisable()
     {
-        StopCoroutine(CycleUpdate());
+        StopCoroutine(_cycleUpdateCoroutine);
+        this.transform.DOKill();
+        this.transform.localPosition = _startLocalPosition;
     }
 
     IEnumerator CycleUpdate()

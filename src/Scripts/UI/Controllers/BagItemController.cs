@@ -109,6 +109,9 @@ public class BagItemController : MonoBehaviour
         _backgroundImageRotationTween.Pause();
 
         BackgroundImageTransform.DOKill();
+        // the rotation went with the kill: it starts over at the next EnableActions
+        _backgroundImageRotationTween = null;
+        BackgroundImageTransform.rotation = Quaternion.identity;
 
         if (duration <= 0f)
         {

@@ -151,7 +151,6 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         {
             MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
             MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
-            UserDataManager.UserPreferences.AutosettingsNbChecks = 0;
             UserDataManager.SaveUserPreferences();
         }
     }

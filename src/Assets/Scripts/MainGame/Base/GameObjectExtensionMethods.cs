@@ -15,7 +15,7 @@ public static class GameObjectExtensionMethods
         }
 
         T component = gameObject.GetComponent<T>();
-        if (component == null)
+        if (component as Object == null)
         {
             if (errorIfNotFound)
             {

@@ -34,6 +34,7 @@ public static class DataHelper
         CharacterInfo characterInfo;
 
         string s = textField.text;
+        _font.RequestCharactersInTexture(s, textField.fontSize);
         foreach (char c in s)
         {
             _font.GetCharacterInfo(c, out characterInfo, textField.fontSize);

@@ -17,7 +17,7 @@ public static class DateTimeHelper
     {
         TimeSpan t = TimeSpan.FromSeconds(duration);
 
-        int minutes = t.Minutes;
+        int minutes = (int)t.TotalMinutes;
         int secondes = t.Seconds;
 
         if (minutes > 0)

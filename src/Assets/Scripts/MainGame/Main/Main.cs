@@ -143,6 +143,7 @@ public class Main : MonoBehaviourSingleton<Main>
 			{
 				content = www.text;
 			}
+			www.Dispose();
 
 			// fill chapter mission
 			var chapterCompletion = new ChapterMission(chapterNumber);

@@ -186,9 +186,10 @@ public class NavigationController : MonoBehaviour
 			{
 				var tweener = groupCanvas.DOFade(0, AnimationDuration);
 			}
+			GameObject hiddenPanel = _currentPanel;
 			_currentPanel.transform.DOScale(0.9f, AnimationDuration).OnComplete(() =>
 			{
-				if (_currentPanel != null)
+				if (_currentPanel == hiddenPanel)
 				{
 					_currentPanel.SetActive(false);
 

@@ -91,6 +91,7 @@ public class ButtonHighlighter : MonoBehaviour
         if (_previous != null)
         {
             UnHighlight(_previous);
+            _previous = null;
         }
     }
 

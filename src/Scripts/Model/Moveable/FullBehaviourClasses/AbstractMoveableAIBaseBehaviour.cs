@@ -65,7 +65,8 @@ public abstract class AbstractMoveableAIBaseBehaviour : AbstractMoveableBaseBeha
             if (_onOutOfPool == PathFindingOnObstacleEnum.AttemptNewDirection
                 || _onLines == PathFindingOnObstacleEnum.AttemptNewDirection
                 || _onStaticCharacters == PathFindingOnObstacleEnum.AttemptNewDirection
-                || _onStaticFloatingObjects == PathFindingOnObstacleEnum.AttemptNewDirection)
+                || _onStaticFloatingObjects == PathFindingOnObstacleEnum.AttemptNewDirection
+                || (!IgnoreGroundType && (_onRaisedGround == PathFindingOnObstacleEnum.AttemptNewDirection || _onWildWaterGround == PathFindingOnObstacleEnum.AttemptNewDirection || _onWaterFloorGround == PathFindingOnObstacleEnum.AttemptNewDirection)))
             {
                 throw new Exception("RULE CONSISTENCY VIOLATION : A MoveableBehaviour that have Pool Awareness must have a PathFinding Component to Attempt New Direction. Incriminated :" + gameObject.name);
             }

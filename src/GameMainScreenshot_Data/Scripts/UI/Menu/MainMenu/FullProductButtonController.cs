@@ -17,8 +17,8 @@ public class FullProductButtonController : MonoBehaviour
 
     private void OnEnable()
     {
+        _currentSpriteIndex = Random.Range(0, Sprites.Length);
         _slideshowCoroutine = StartCoroutine(DoSlideShow());
-        _currentSpriteIndex = Random.Range(0, Sprites.Length - 1);
     }
 
     private void OnDisable()

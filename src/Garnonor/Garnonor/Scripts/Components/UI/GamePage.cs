@@ -107,6 +107,8 @@ public class GamePage : MonoBehaviour {
 
     private GameObject _molusTutorialArrow;
 
+    private Sequence _bagPanelHelpImageOscillation;
+
     private bool _hasResetJoystickMoveSinceLastMove = true;
 
     #region Input
@@ -781,11 +783,13 @@ public class GamePage : MonoBehaviour {
                         if (Physics.Raycast(ray, out hit)) {
                             GameObject clickedGameObject = hit.transform.gameObject;
 
-                            SelectableTileController selectableTileController = clickedGameObject.SafeGetComponent<SelectableTileController>();
+                            SelectableTileController selectableTileController = clickedGameObject.SafeGetComponent<SelectableTileController>(false);
                                
-                            tileCoord = selectableTileController.Coord;
+                            if (selectableTileController != null) {
+                                tileCoord = selectableTileController.Coord;
 
-                            HandleSelectTargetInput(tileCoord);
+                                HandleSelectTargetInput(tileCoord);
+                            }
                         }
                     }
 
@@ -1301,6 +1305,7 @@ public class GamePage : MonoBehaviour {
             oscillationSequence.Append(GetBagPanelHelpImage().transform.DOLocalRotate(new Vector3(0f, 0f, -6f), 0.8f).SetEase(Ease.InOutCubic));
 
             oscillationSequence.SetLoops(-1);
+            _bagPanelHelpImageOscillation = oscillationSequence;
         }
     }
 
@@ -1316,6 +1321,8 @@ public class GamePage : MonoBehaviour {
                 arrowImage.DOFade(0f, 0.2f);
             }
         }
+
+        _bagPanelHelpImageOscillation.Kill();
 
         if (GetBagPanelHelpImage().gameObject.activeInHierarchy) {
             GetBagPanelHelpImage().DOFade(0f, 0.2f).OnComplete(() => {

@@ -28,6 +28,11 @@ public class MoveableNPCBomberBoyBehaviour : MoveableNPCBehaviour
         }
     }
 
+    private void OnDisable()
+    {
+        UnregisterNPCController();
+    }
+
     public override void SetNPCController(NPCController controller)
     {
         UnregisterNPCController();

@@ -450,7 +450,9 @@ public class GameView : MonoBehaviour {
         SelectableTilesLayer.DestroyChildren();
         _selectableTileSelection = null;
         SelectableTileSelectionCoords = null;
-        _selectableTilesArea.Clear();
+        if (_selectableTilesArea != null) {
+            _selectableTilesArea.Clear();
+        }
         TargetableTiles.Clear();
     }
 
