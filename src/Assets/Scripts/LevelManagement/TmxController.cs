@@ -65,6 +65,10 @@ public class TmxController : MonoBehaviour
             {
                 XmlDocument external = null;
                 yield return DoWaitReadXml(GameDataHelper.GetStreamingAssetFilepath(LevelsFolder, source), d => external = d);
+                if (external == null)
+                {
+                    yield break;
+                }
                 definition = external.DocumentElement;
             }
             _tilesets[definition] = GetInt(tileset, "firstgid", 1);
@@ -109,17 +113,19 @@ public class TmxController : MonoBehaviour
     #region Loading
     IEnumerator DoWaitReadXml(string filepath, Action<XmlDocument> onLoaded)
     {
-        WWW www = new WWW(filepath);
-        yield return www;
-        if (!string.IsNullOrEmpty(www.error))
+        using (WWW www = new WWW(filepath))
         {
-            DebugHelper.LogError("Can't read " + filepath + " : " + www.error);
-            yield break;
-        }
+            yield return www;
+            if (!string.IsNullOrEmpty(www.error))
+            {
+                DebugHelper.LogError("Can't read " + filepath + " : " + www.error);
+                yield break;
+            }
 
-        XmlDocument document = new XmlDocument();
-        document.LoadXml(www.text);
-        onLoaded(document);
+            XmlDocument document = new XmlDocument();
+            document.LoadXml(www.text);
+            onLoaded(document);
+        }
     }
 
     void LoadTileLayer(Level level, XmlElement layer, string name)

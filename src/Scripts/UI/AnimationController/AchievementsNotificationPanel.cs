@@ -7,9 +7,17 @@ public class AchievementsNotificationPanel : MonoBehaviour
 {
     public Text Text;
 
+    private Sequence _sequence;
+    private bool _wasParentActive;
+
     public void Show(string text)
     {
-        var wasParentActive = transform.parent.gameObject.activeInHierarchy;
+        // a notification still showing is replaced: the parent goes back as it was before the first one
+        if (!gameObject.activeSelf)
+        {
+            _wasParentActive = transform.parent.gameObject.activeInHierarchy;
+        }
+        _sequence.Kill();
         transform.parent.gameObject.SetActive(true);
         gameObject.SetActive(true);
 
@@ -17,16 +25,16 @@ public class AchievementsNotificationPanel : MonoBehaviour
 
         CanvasGroup canvasGroup = GetComponent<CanvasGroup>();
 
-        Sequence sequence = DOTween.Sequence();
+        _sequence = DOTween.Sequence();
 
-        sequence
+        _sequence
             .Append(canvasGroup.DOFade(1f, 0.3f))
             .Append(canvasGroup.DOFade(0f, 0.3f).SetDelay(3f))
             // Just to make sure everything worked : 
             .OnComplete(() =>
             {
                 gameObject.SetActive(false);
-                if (!wasParentActive)
+                if (!_wasParentActive)
                 {
                     this.transform.parent.gameObject.SetActive(false);
                 }

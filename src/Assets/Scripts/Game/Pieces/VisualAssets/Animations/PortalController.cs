@@ -60,6 +60,7 @@ public class PortalController : GenericTiledItemController<Portal>
 
             if (renderer != null)
             {
+                renderer.DOKill();
                 renderer.SetAlpha(_arrowAlphaWhenDisabled);
 
                 _animator.enabled = true;
@@ -77,6 +78,7 @@ public class PortalController : GenericTiledItemController<Portal>
 
             if (renderer != null)
             {
+                renderer.DOKill();
                 renderer.DOFade(_arrowAlphaWhenDisabled, 0.3f).OnComplete(() =>
                 {
                     _animator.enabled = false;
