@@ -24,7 +24,7 @@ public static class GameDataHelper
     }
 
     // The turn that takes direction to referenceDirection: TransformDirection(direction, CompareDirection(direction, referenceDirection)) == referenceDirection
-    // when they are a multiple of 90 degrees apart; 45 or 135 degrees apart give the side of the turn (the pool corners rest on it)
+    // when they are a multiple of 90 degrees apart; 45 or 135 degrees apart give the side of the turn (a diagonal move still turns, as the boomerang does)
     public static DirectionComparisonEnum CompareDirection(DirectionEnum direction, DirectionEnum referenceDirection)
     {
         int delta = (GetClockWiseIndex(referenceDirection) - GetClockWiseIndex(direction) + 8) % 8;
