@@ -33,25 +33,25 @@ public static class HostCommands
 
     public static void Run(string line)
     {
-        string[] a = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
-        if (a.Length == 0)
+        string[] words = line.Split((char[])null, StringSplitOptions.RemoveEmptyEntries);
+        if (words.Length == 0)
         {
             return;
         }
         // A name (object, Rewired action such as "Level Select") may hold spaces
-        string name = a.Length > 1 ? string.Join(" ", a, 1, a.Length - 1) : null;
+        string name = words.Length > 1 ? string.Join(" ", words, 1, words.Length - 1) : null;
         try
         {
-            switch (a[0])
+            switch (words[0])
             {
-                case "wait": EngineHost.RunSeconds(F(a[1])); break;
-                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), a[1], true)); break;
+                case "wait": EngineHost.RunSeconds(F(words[1])); break;
+                case "key": Key((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true)); break;
                 case "button": Button(Required(name)); break;
-                case "axis": Axis(string.Join(" ", a, 1, a.Length - 2), F(a[a.Length - 1])); break;
+                case "axis": Axis(string.Join(" ", words, 1, words.Length - 2), F(words[words.Length - 1])); break;
                 case "click": Click(Required(name)); break;
-                case "tap": Swipe(F(a[1]), F(a[2]), F(a[1]), F(a[2]), 0); break;
-                case "swipe": Swipe(F(a[1]), F(a[2]), F(a[3]), F(a[4]), SwipeFrames); break;
-                case "fps": EngineHost.FrameRate = int.Parse(a[1], Inv); break;
+                case "tap": Swipe(F(words[1]), F(words[2]), F(words[1]), F(words[2]), 0); break;
+                case "swipe": Swipe(F(words[1]), F(words[2]), F(words[3]), F(words[4]), SwipeFrames); break;
+                case "fps": EngineHost.FrameRate = int.Parse(words[1], Inv); break;
                 case "show": Show(name); break;
                 case "quit": EngineHost.Quit(); break;
                 default: Print("Unknown command: " + line); break;

@@ -839,14 +839,14 @@ public class GameManager : MonoBehaviour
                             }
                             else
                             {
-                                var floatingsOnXCts = GetFloatingObjectsOnTiles(movingMolusTile);
-                                if (floatingsOnXCts.Count > 1 || movingMolus.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.BounceBackAndGetDestroyed)
+                                var floatingsOnTile = GetFloatingObjectsOnTiles(movingMolusTile);
+                                if (floatingsOnTile.Count > 1 || movingMolus.ForseenBounceBackFromFrontalCrash == BounceBackTypeEnum.BounceBackAndGetDestroyed)
                                 {
-                                    foreach (var fooxct in floatingsOnXCts)
+                                    foreach (var floatingOnTile in floatingsOnTile)
                                     {
-                                        if (!poolObjectsToDepop.Contains(fooxct))
+                                        if (!poolObjectsToDepop.Contains(floatingOnTile))
                                         {
-                                            poolObjectsToDepop.Add(fooxct);
+                                            poolObjectsToDepop.Add(floatingOnTile);
                                         }
                                     }
                                 }

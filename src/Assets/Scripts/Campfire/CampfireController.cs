@@ -7,11 +7,11 @@ public class CampfireController : EntityWithParticlesController
     {
         if (UserDataManager.UserPreferences.AreEnvironementEffectsEnabled)
         {
-            GameObject obj = GameObject.FindGameObjectWithTag(ScriptableObjectsManager.Settings.GlobalControllersTag);
-            SoundManager sm = obj.SafeGetComponent<SoundManager>(true);
-            if (sm != null)
+            GameObject globalControllers = GameObject.FindGameObjectWithTag(ScriptableObjectsManager.Settings.GlobalControllersTag);
+            SoundManager soundManager = globalControllers.SafeGetComponent<SoundManager>(true);
+            if (soundManager != null)
             {
-                sm.PlayCampfireSound();
+                soundManager.PlayCampfireSound();
             }
         }
 	}

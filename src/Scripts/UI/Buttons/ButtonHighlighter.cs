@@ -39,9 +39,9 @@ public class ButtonHighlighter : MonoBehaviour
     {
         if (_sizes != null && _sizes.Count > 0)
         {
-            GameObject obj = EventSystem.current.currentSelectedGameObject;
+            GameObject selected = EventSystem.current.currentSelectedGameObject;
 
-            if (obj == null)
+            if (selected == null)
             {
                 if (_previous != null)
                 {
@@ -51,7 +51,7 @@ public class ButtonHighlighter : MonoBehaviour
                 return;
             }
 
-            var button = obj.GetComponent<Button>();
+            var button = selected.GetComponent<Button>();
 
             if (button != null)
             {
@@ -69,7 +69,7 @@ public class ButtonHighlighter : MonoBehaviour
             }
             else
             {
-                var toggle = obj.GetComponent<Toggle>();
+                var toggle = selected.GetComponent<Toggle>();
 
                 if (toggle != null && toggle != _previous)
                 {

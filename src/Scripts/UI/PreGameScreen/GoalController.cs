@@ -22,14 +22,14 @@ public class GoalController : MonoBehaviour
         foreach (BaseAim aim in goal.Aims)
         {
             Transform tr = AimsPanel.GetChild(indexOnPanel);
-            var mc = tr.gameObject.GetComponent<AimController>();
-            mc.Setup(aim);
+            var aimController = tr.gameObject.GetComponent<AimController>();
+            aimController.Setup(aim);
             indexOnPanel--;
         }
 
-        Vector3 localPos = transform.position;
-        localPos.x = Mathf.Floor(localPos.x);
-        transform.position = localPos;
+        Vector3 position = transform.position;
+        position.x = Mathf.Floor(position.x);
+        transform.position = position;
     }
 
     private Sprite GetMatchingSprite(GoalCompletionEnum goalCompletion)

@@ -149,9 +149,9 @@ public class Main : MonoBehaviourSingleton<Main>
 			var chapterCompletion = new ChapterMission(chapterNumber);
 			using (StringReader reader = new StringReader(content ?? string.Empty))
 			{
-				bool isEOF = true;
+				bool hasMoreLines = true;
 				int levelNumber = 0;
-				while (isEOF)
+				while (hasMoreLines)
 				{
 					string line = reader.ReadLine();
 					if (!string.IsNullOrEmpty(line))
@@ -168,7 +168,7 @@ public class Main : MonoBehaviourSingleton<Main>
 					}
 					else
 					{
-						isEOF = false;
+						hasMoreLines = false;
 					}
 				}
 			}
@@ -195,16 +195,16 @@ public class Main : MonoBehaviourSingleton<Main>
 	{
 	}
 
-	void OnApplicationPause(bool focusStatus)
+	void OnApplicationPause(bool pauseStatus)
 	{
-		DebugHelper.Log("OnApplicationPause(" + focusStatus + ")");
+		DebugHelper.Log("OnApplicationPause(" + pauseStatus + ")");
 
-		if (!focusStatus)
+		if (!pauseStatus)
 		{
 			SaveGameHelper.Init();
 		}
 
-		if (focusStatus)
+		if (pauseStatus)
 		{
 			DebugHelper.Log("OnApplicationPause");
 
