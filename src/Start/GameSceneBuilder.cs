@@ -136,7 +136,7 @@ public static class GameSceneBuilder
         return panel;
     }
 
-    // The objectives button with one indicator per goal, and the objectives panel (its goals' contents: the goals' issue)
+    // The objectives button with one indicator per goal, and the objectives panel
     private static void BuildObjectives(GameObject canvas, GamePage page)
     {
         page.ObjectivesButtonPanel = Group(canvas, "ObjectivesButtonPanel");
