@@ -25,7 +25,7 @@ public class ObjectivesPanel : MonoBehaviour
 
     private void Awake()
     {
-        _canvasGroup = base.gameObject.GetComponent<CanvasGroup>();
+        _canvasGroup = gameObject.GetComponent<CanvasGroup>();
         _canvasGroup.alpha = 0f;
     }
 
@@ -48,7 +48,7 @@ public class ObjectivesPanel : MonoBehaviour
 
         LevelNumberText.text = GameDataHelper.ToRoman(_chapterNb) + " - " + _levelNb.ToString();
 
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
 
         BackgroundButton.SetActive(true);
         if (UserDataManager.UserPreferences.AreVignetteAndBlurEffectsEnabled)
@@ -111,7 +111,7 @@ public class ObjectivesPanel : MonoBehaviour
             _canvasGroup.DOKill();
             _canvasGroup.DOFade(0f, 0.2f).OnComplete(() =>
             {
-                base.gameObject.SetActive(false);
+                gameObject.SetActive(false);
             });
 
             if (_cameraBlur != null)

@@ -55,7 +55,7 @@ public class MoveableMolusRicochetBehaviour : MoveableDepopablePoolObjectBehavio
 		}
 
 		if (MoveableController.NbCompletedMoves >= 5) {
-			ParticleSystem particleSys = this.gameObject.gameObject.GetComponentInChildren<ParticleSystem>();
+			ParticleSystem particleSys = gameObject.GetComponentInChildren<ParticleSystem>();
 			if (particleSys != null) {
 				particleSys.Stop();
 			}

@@ -70,7 +70,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     void Awake()
     {
-        if (MonoBehaviourSingleton<SoundManager>.Instance != null)
+        if (Instance != null)
         {
             return;
         }
@@ -82,202 +82,202 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
 
     public void PlayErrorSound(float pitch = 1f)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Error, pitch);
+        Instance.PlaySound(Error, pitch);
     }
 
     public void PlaySwimSound()
     {
         int index = UnityEngine.Random.Range(0, Swim.Length);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Swim[index]);
+        Instance.PlaySound(Swim[index]);
     }
 
     public void PlaySmallHitSound(float pitch = 1f)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SmallNPCHit, pitch);
+        Instance.PlaySound(SmallNPCHit, pitch);
     }
 
     public void PlayHitSound(float pitch = 1f)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(NPCHit, pitch);
+        Instance.PlaySound(NPCHit, pitch);
     }
 
     public void PlayNPCHitSound(float pitch = 1f)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayHitSound(pitch);
+        Instance.PlayHitSound(pitch);
         int index = UnityEngine.Random.Range(0, ShoutHit.Length);
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(ShoutHit[index], 0.1f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(ShoutHit[index], 0.1f));
     }
 
     public void PlayButtonClickedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ButtonClicked);
+        Instance.PlaySound(ButtonClicked);
     }
 
     public void PlayPickedUpSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(PickedUp);
+        Instance.PlaySound(PickedUp);
     }
 
     public void PlayDumpSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Dump);
+        Instance.PlaySound(Dump);
     }
 
     public void PlayWhistleSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Whistle);
+        Instance.PlaySound(Whistle);
     }
 
     public void PlayBubbleSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Bubble);
+        Instance.PlaySound(Bubble);
     }
 
     public void PlayShoutDrownSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ShoutDrown);
+        Instance.PlaySound(ShoutDrown);
     }
 
     public void PlayFreezeSound()
     {
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(Freeze, 0.2f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(Freeze, 0.2f));
     }
 
     public void PlaySpeedBoostSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(SpeedBoost);
+        Instance.PlaySound(SpeedBoost);
     }
 
     public void PlayWatergunSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Watergun);
+        Instance.PlaySound(Watergun);
     }
 
     public void PlayThrowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Throw);
+        Instance.PlaySound(Throw);
     }
 
     public void PlayThrowOnWaterSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ThrowOnWater);
+        Instance.PlaySound(ThrowOnWater);
     }
 
     public void PlayPlungerSound(float pitch = 1f)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Plunger, pitch);
+        Instance.PlaySound(Plunger, pitch);
     }
 
     public void PlayFishermanSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Fisherman);
+        Instance.PlaySound(Fisherman);
     }
 
     public void PlayBomberboySound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Bomberboy);
+        Instance.PlaySound(Bomberboy);
     }
 
     public void PlayBoomerangSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Boomerang);
+        Instance.PlaySound(Boomerang);
     }
 
     public void PlayRicochetThrowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(RicochetThrow);
+        Instance.PlaySound(RicochetThrow);
     }
 
     public void PlayRicochetSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Ricochet);
+        Instance.PlaySound(Ricochet);
     }
 
     public void PlayWindowSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Window);
+        Instance.PlaySound(Window);
     }
 
     public void PlayDraughtSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Draught);
+        Instance.PlaySound(Draught);
     }
 
     public void PlayFishSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Fish);
+        Instance.PlaySound(Fish);
     }
 
     public void PlayCrabSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Crab);
+        Instance.PlaySound(Crab);
     }
 
     public void PlayWaveSound(bool isAscending)
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(isAscending ? WaveAscending : WaveDescending);
+        Instance.PlaySound(isAscending ? WaveAscending : WaveDescending);
     }
 
     public void PlayTookPortalSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(TookPortal);
+        Instance.PlaySound(TookPortal);
     }
 
     public void PlayPickFloatingObjectSound()
     {
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(PickFloatingObject, 0.2f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(PickFloatingObject, 0.2f));
     }
 
     public void PlayCampfireSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(Campfire);
+        Instance.PlaySound(Campfire);
     }
 
     public void PlayWindSound()
     {
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.DoPlaySoundAfterDelay(Wind, 5f));
+        StartCoroutine(Instance.DoPlaySoundAfterDelay(Wind, 5f));
     }
 
     public void PlayThrowableMolusActivatedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(ThrowableMolusActivated);
+        Instance.PlaySound(ThrowableMolusActivated);
     }
 
     public void PlayMolusThrownSound()
     {
         int index = UnityEngine.Random.Range(0, MolusThrown.Length);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(MolusThrown[index]);
+        Instance.PlaySound(MolusThrown[index]);
     }
 
     public void PlayNotThrowableMolusActivatedSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(NotThrowableMolusActivated);
+        Instance.PlaySound(NotThrowableMolusActivated);
     }
 
     public void PlayOnPortalSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(OnPortal);
+        Instance.PlaySound(OnPortal);
     }
 
     public void PlayOnLadderSound()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(OnLadder);
+        Instance.PlaySound(OnLadder);
     }
 
     public void SwitchToMusic()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.StopRandomSounds();
+        Instance.StopRandomSounds();
         _isPlayingAmbience = false;
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayMusic();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeInMusic();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeOutAmbience();
+        Instance.PlayMusic();
+        Instance.FadeInMusic();
+        Instance.FadeOutAmbience();
     }
 
     public void SwitchToAmbience()
     {
-        MonoBehaviourSingleton<SoundManager>.Instance.PlayAmbience();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeOutMusic();
-        MonoBehaviourSingleton<SoundManager>.Instance.FadeInAmbience();
+        Instance.PlayAmbience();
+        Instance.FadeOutMusic();
+        Instance.FadeInAmbience();
         _isPlayingAmbience = true;
     }
 
@@ -312,11 +312,11 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
                     break;
             }
 
-            MonoBehaviourSingleton<SoundManager>.Instance.PlayAmbienceLoopFromRandomPosition(ambienceSound);
+            Instance.PlayAmbienceLoopFromRandomPosition(ambienceSound);
         }
 
-        MonoBehaviourSingleton<SoundManager>.Instance.StopRandomSounds();
-        _randomSoundsCoroutine = StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.PlayRandomSounds());
+        Instance.StopRandomSounds();
+        _randomSoundsCoroutine = StartCoroutine(Instance.PlayRandomSounds());
     }
 
     void StopRandomSounds()
@@ -459,7 +459,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
         DeAudioManager.Play(sound.Clip, volume, pitch);
 
         var lockDuration = sound.SingleInstance ? sound.Clip.clip.length : sound.LockDuration;
-        StartCoroutine(MonoBehaviourSingleton<SoundManager>.Instance.UnlockSoundAfterDuration(sound, lockDuration));
+        StartCoroutine(Instance.UnlockSoundAfterDuration(sound, lockDuration));
         sound.IsLocked = true;
     }
 
@@ -478,7 +478,7 @@ public class SoundManager : MonoBehaviourSingleton<SoundManager>
     IEnumerator DoPlaySoundAfterDelay(Sound sound, float delay)
     {
         yield return new WaitForSeconds(delay);
-        MonoBehaviourSingleton<SoundManager>.Instance.PlaySound(sound);
+        Instance.PlaySound(sound);
     }
 
     IEnumerator UnlockSoundAfterDuration(Sound sound, float duration)

@@ -54,8 +54,8 @@ public class ForbiddenTileEffect : MonoBehaviour {
     private void ChangeSpriteScale()
     {
         var spriteSize = GetSpriteSize(inPixels: false);
-        _effectGO.transform.localScale = new Vector3((float) ScriptableObjectsManager.Settings.TileSize.x / spriteSize.x,
-                                                     (float) ScriptableObjectsManager.Settings.TileSize.y / spriteSize.y * Thickness,
+        _effectGO.transform.localScale = new Vector3(ScriptableObjectsManager.Settings.TileSize.x / spriteSize.x,
+                                                     ScriptableObjectsManager.Settings.TileSize.y / spriteSize.y * Thickness,
                                                      1);
     }
 

@@ -187,7 +187,7 @@ public class Vignette : MonoBehaviour {
         _vignetteMaterial.SetFloat("_Intensity", (1.0f / (1.0f - Intensity) - 1.0f));
 
         //draws the custom blit on top of the previous render texture
-        Graphics.Blit(source, buffer, _vignetteMaterial, (int)0);
+        Graphics.Blit(source, buffer, _vignetteMaterial, 0);
 
         //draws the result to the render texture to display
         Graphics.Blit(buffer, destination);

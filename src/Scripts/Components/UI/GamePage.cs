@@ -733,7 +733,7 @@ public class GamePage : MonoBehaviour {
             Time.timeScale = 1f;
 
             if (_waitingAction.Type == WaitingActionTypeEnum.MoveHero) {
-                HandleMoveHeroInput((DirectionEnum)(byte)_waitingAction.Value);
+                HandleMoveHeroInput((DirectionEnum)_waitingAction.Value);
             } else if (_waitingAction.Type == WaitingActionTypeEnum.ManualMolusActivation) {
                 AttemptManualMolusActivationInput(_waitingAction.Value, false);
             } else {

@@ -87,7 +87,7 @@ public class MolusBaseBehaviour : MonoBehaviour
 
   void Awake()
   {
-    _molusEffectBehaviour = GameObjectExtensionMethods.SafeGetComponent<AbstractMolusEffectBaseBehaviour>(this.gameObject, false);
+    _molusEffectBehaviour = gameObject.SafeGetComponent<AbstractMolusEffectBaseBehaviour>(false);
   }
 
   protected virtual void OnDestroy()

@@ -36,10 +36,10 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
     {
         _currentQualityLevel = UserDataManager.UserPreferences.AutosettingsLevel;
         StartCoroutine(TryToImproveQuality());
-        MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateAudioSettings();
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings();
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetAutoSettings();
+        Instance.SetSettingsQualityLevel(_currentQualityLevel);
+        Instance.UpdateAudioSettings();
+        Instance.UpdateQualitySettings();
+        Instance.ResetAutoSettings();
     }
 
     public void SwitchToWindowedMode()
@@ -97,18 +97,18 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
         if (_timeleft <= 0.0)
         {
-            MonoBehaviourSingleton<SettingsManager>.Instance.StartNewInterval();
+            Instance.StartNewInterval();
         }
     }
 
     void StartNewInterval()
     {
-        _currentFrameRate = (float)_accum / _frames;
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetTimeLeft();
+        _currentFrameRate = _accum / _frames;
+        Instance.ResetTimeLeft();
         _accum = 0.0f;
         _frames = 0;
 
-        MonoBehaviourSingleton<SettingsManager>.Instance.AdaptSettings();
+        Instance.AdaptSettings();
     }
 
     void ResetTimeLeft()
@@ -118,8 +118,8 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
     void ResetAutoSettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetTimeLeft();
-        MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+        Instance.ResetTimeLeft();
+        Instance.ResetQualityDowngradeTimer();
     }
 
     void ResetQualityDowngradeTimer()
@@ -133,10 +133,10 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         {
             _secondsBeforeDecreasingQuality--;
             if (_secondsBeforeDecreasingQuality < 0)
-                MonoBehaviourSingleton<SettingsManager>.Instance.ChangeQuality(true);
+                Instance.ChangeQuality(true);
         }
         else
-            MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+            Instance.ResetQualityDowngradeTimer();
     }
 
     public void ChangeQuality(bool isDecreasing)
@@ -149,8 +149,8 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
         if (previousLevel != _currentQualityLevel)
         {
-            MonoBehaviourSingleton<SettingsManager>.Instance.SetSettingsQualityLevel(_currentQualityLevel);
-            MonoBehaviourSingleton<SettingsManager>.Instance.ResetQualityDowngradeTimer();
+            Instance.SetSettingsQualityLevel(_currentQualityLevel);
+            Instance.ResetQualityDowngradeTimer();
             UserDataManager.SaveUserPreferences();
         }
     }
@@ -168,14 +168,14 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
         UserDataManager.UserPreferences.AreWaterEffectsEnabled = (level >= MAX_QUALITY_LEVEL - 1);
         UserDataManager.UserPreferences.AreEnvironementEffectsEnabled = (level >= MAX_QUALITY_LEVEL - 2);
 
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings();
+        Instance.UpdateQualitySettings();
         UserDataManager.UserPreferences.AutosettingsLevel = _currentQualityLevel;
         UserDataManager.SaveUserPreferences();
     }
 
     public void UpdateQualitySettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateQualitySettings(UserDataManager.UserPreferences.AreVignetteAndBlurEffectsEnabled, UserDataManager.UserPreferences.AreWaterEffectsEnabled, UserDataManager.UserPreferences.AreEnvironementEffectsEnabled);
+        Instance.UpdateQualitySettings(UserDataManager.UserPreferences.AreVignetteAndBlurEffectsEnabled, UserDataManager.UserPreferences.AreWaterEffectsEnabled, UserDataManager.UserPreferences.AreEnvironementEffectsEnabled);
     }
 
     public void UpdateQualitySettings(bool areVignetteAndBlurEffectsEnabled, bool areWaterEffectsEnabled, bool areEnvironementEffectsEnabled)
@@ -199,7 +199,7 @@ public class SettingsManager : MonoBehaviourSingleton<SettingsManager>
 
     public void UpdateAudioSettings()
     {
-        MonoBehaviourSingleton<SettingsManager>.Instance.UpdateAudioSettings(UserDataManager.UserPreferences.MusicVolume, UserDataManager.UserPreferences.AmbienceVolume, UserDataManager.UserPreferences.SoundsVolume);
+        Instance.UpdateAudioSettings(UserDataManager.UserPreferences.MusicVolume, UserDataManager.UserPreferences.AmbienceVolume, UserDataManager.UserPreferences.SoundsVolume);
     }
 
     public void UpdateAudioSettings(float musicVolume, float ambienceVolume, float soundsVolume)

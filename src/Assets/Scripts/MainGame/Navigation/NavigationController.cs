@@ -169,7 +169,7 @@ public class NavigationController : MonoBehaviour
 			if (groupCanvas != null)
 			{
 				groupCanvas.alpha = 0;
-				var tweener = groupCanvas.DOFade(1, AnimationDuration);
+				groupCanvas.DOFade(1, AnimationDuration);
 			}
 			panel.SetActive(true);
 			_currentPanel = panel;
@@ -184,7 +184,7 @@ public class NavigationController : MonoBehaviour
 			CanvasGroup groupCanvas = _currentPanel.SafeGetComponent<CanvasGroup>();
 			if (groupCanvas != null)
 			{
-				var tweener = groupCanvas.DOFade(0, AnimationDuration);
+				groupCanvas.DOFade(0, AnimationDuration);
 			}
 			GameObject hiddenPanel = _currentPanel;
 			_currentPanel.transform.DOScale(0.9f, AnimationDuration).OnComplete(() =>

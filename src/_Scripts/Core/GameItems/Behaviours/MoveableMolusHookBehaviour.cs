@@ -15,8 +15,7 @@ public class MoveableMolusHookBehaviour : MoveablePoolObjectBehaviour
 
     public override void EndMove()
     {
-        int nbCompletedMoves = _moveableController.NbCompletedMoves;
-        switch (nbCompletedMoves)
+        switch (_moveableController.NbCompletedMoves)
         {
             case 3:
                 TransformFromMovingMolusToThrowableMolus();
