@@ -23,24 +23,24 @@ public class AutoRotateController : MonoBehaviour
         _speed = UnityEngine.Random.Range(MinSpeed, MaxSpeed);
         if (_speed > -1 && _speed < 1)
             _speed = 1;
-        float realSpeed = Math.Abs(1 / _speed);
+        float duration = Math.Abs(1 / _speed);
         Vector3 currentRot = transform.localRotation.eulerAngles;
 
         if (!IsOscillating)
         {
             Vector3 targetRot = currentRot + new Vector3(0, 0, Math.Sign(_speed) * 359.9f);
-            transform.DOLocalRotate(targetRot, realSpeed).SetEase(Easing).SetLoops(-1, LoopType.Incremental);
+            transform.DOLocalRotate(targetRot, duration).SetEase(Easing).SetLoops(-1, LoopType.Incremental);
         }
         else
         {
-            realSpeed *= 100;
+            duration *= 100;
             Vector3 targetRot = currentRot + new Vector3(0, 0, OscillationAngle);
             Vector3 minorRot = currentRot - new Vector3(0, 0, OscillationAngle);
 
             Sequence mySequence = DOTween.Sequence();
             transform.localRotation = Quaternion.Euler(minorRot.x, minorRot.y, minorRot.z);
-            mySequence.Append(transform.DOLocalRotate(targetRot, realSpeed).SetEase(Easing));
-            mySequence.Append(transform.DOLocalRotate(minorRot, realSpeed).SetEase(Easing));
+            mySequence.Append(transform.DOLocalRotate(targetRot, duration).SetEase(Easing));
+            mySequence.Append(transform.DOLocalRotate(minorRot, duration).SetEase(Easing));
             mySequence.SetLoops(-1, LoopType.Restart);
         }
     }
